@@ -34,7 +34,7 @@ public class GiftSongCtrl : MonoBehaviour
 
     public void PlaySong()
     {
-        Singleton<SoundPalette>.Instance.StopBGM();
+        MoreMountains.Tools.Singleton<SoundPalette>.Instance.StopBGM();
         // idSong was set in OnShow, so PlaySong is expected only after the pop-up has been shown.
         PlayerDataService.Instance.SetSong(idSong);
         SingletonMono<MainGameManager>.Instance.OpenPlaySceneUnity();

@@ -232,7 +232,7 @@ public class HUDSceneCtrl : PersistentSingleton<HUDSceneCtrl>
 
     public void ShowPremiumLayer()
     {
-        Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
+        MoreMountains.Tools.Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
         SingletonMono<MainGameManager>.instance.OpeneScene("ShopScene");
     }
 
@@ -287,35 +287,35 @@ public class HUDSceneCtrl : PersistentSingleton<HUDSceneCtrl>
     public void OnSettingClicked()
     {
         SingletonMono<MainGameManager>.Instance.OpeneScene("SettingScene");
-        Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
+        MoreMountains.Tools.Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
     }
 
     public void OnShowLeaderBoard(int currentIndex)
     {
         leaderBoardUICtrl.gameObject.SetActive(true);
         leaderBoardUICtrl.OnShow(currentIndex, LeaderBoardUICtrl.TypeUpdate.NoUpdate);
-        Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
+        MoreMountains.Tools.Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
     }
 
     //Song:
     public void OnShowCharacterlayer()
     {
         characterLayerCtrl.OnShow();
-        Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
+        MoreMountains.Tools.Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
     }
 
     public void OnShowGiftSong() {
         giftSongCtrl.OnShow();
-        Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
+        MoreMountains.Tools.Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
     }
 
     public void OnShowGiftCharacter() {
         giftCharacterCtrl.OnShow();
-        Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
+        MoreMountains.Tools.Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
     }
 
     public void OnShowNoticeUnlock(string songName, Sprite bgSongItem,bool isLock) {
         noticeUnlockCtrl.OnShow(songName, bgSongItem,isLock);
-        Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
+        MoreMountains.Tools.Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
     }
 }

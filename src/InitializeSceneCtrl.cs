@@ -58,13 +58,12 @@ public class InitializeSceneCtrl : MonoBehaviour
     }
 
     /// <summary>
-    /// The message text is always the fixed string, whatever textInfo holds; isProcessing only
-    /// hides or shows the retry button.
+    /// Shows textInfo; isProcessing only hides or shows the retry button.
     /// </summary>
     void ShowMessageLoading(bool isProcessing, string textInfo)
     {
         btnRetry.gameObject.SetActive(!isProcessing);
-        progressBarMessage.text = "DOWNLOADING...";
+        progressBarMessage.text = textInfo;
     }
 
     /// <summary>

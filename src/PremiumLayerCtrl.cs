@@ -30,6 +30,7 @@ public class PremiumLayerCtrl : MonoBehaviour
     public void OnBuyPremiumClicked()
     {
         Debug.Log("BUY PREMIUM");
+        IAPService.Instance.BuyItemWithProductID("com.evvezo.ttd.removeads", OnBuyPremiumProcess);
     }
 
     void OnBuyPremiumProcess(bool isSuccess)
@@ -47,6 +48,7 @@ public class PremiumLayerCtrl : MonoBehaviour
     public void OnRestoreClicked()
     {
         Debug.Log("RESTORE");
+        IAPService.Instance.RestorePurchased();
     }
 
 

@@ -1,0 +1,25 @@
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A button's saved click: calls target's method (with arg when set). Kept as fields so that
+/// Instantiate points a clone's call at the clone of target.
+/// </summary>
+public class ClickCall : MonoBehaviour
+{
+    public Component target;
+    public string method;
+    public object arg;
+
+    void Awake()
+    {
+        GetComponent<Button>().onClick.AddListener(Call);
+    }
+
+    void Call()
+    {
+        var info = target.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+        info.Invoke(target, arg == null ? null : new[] { arg });
+    }
+}

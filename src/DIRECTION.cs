@@ -1,0 +1,7 @@
+public enum DIRECTION
+{
+    UP,
+    DOWN,
+    LEFT,
+    RIGHT
+}

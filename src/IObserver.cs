@@ -1,0 +1,7 @@
+namespace ObserverPattern
+{
+    public interface IObserver
+    {
+        void ObserverUpdate(object message);
+    }
+}

@@ -1,0 +1,5 @@
+public enum InfinityType
+{
+    VerticleScroll,
+    HorizontalScroll
+}

@@ -1,0 +1,129 @@
+// Stand-in for the Spine runtime (not its maker's code): skeleton and animation state only (skin, animation per track, loop); nothing is drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Spine
+{
+    public class Skin
+    {
+        public string Name { get; }
+
+        public Skin(string name)
+        {
+            Name = name;
+        }
+    }
+
+    public class Skeleton
+    {
+        public Skin Skin { get; private set; }
+
+        public void SetSkin(string skinName)
+        {
+            Skin = skinName == null ? null : new Skin(skinName);
+        }
+
+        /// <summary>Puts the slots back to their setup attachments; there is nothing to draw here.</summary>
+        public void SetSlotsToSetupPose()
+        {
+        }
+    }
+
+    public class Animation
+    {
+        public string Name { get; }
+
+        public Animation(string name)
+        {
+            Name = name;
+        }
+    }
+
+    public class TrackEntry
+    {
+        public Animation Animation { get; internal set; }
+        public bool Loop { get; set; }
+    }
+
+    public class AnimationState
+    {
+        private readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
+
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
+        {
+            return tracks[trackIndex] = new TrackEntry { Animation = new Animation(animationName), Loop = loop };
+        }
+
+        public TrackEntry GetCurrent(int trackIndex)
+        {
+            return tracks.TryGetValue(trackIndex, out TrackEntry entry) ? entry : null;
+        }
+
+        internal void ClearTrack(int trackIndex)
+        {
+            tracks.Remove(trackIndex);
+        }
+
+        /// <summary>Poses the skeleton from the current animations; there is nothing to pose here.</summary>
+        public void Apply(Skeleton skeleton)
+        {
+        }
+    }
+}
+
+namespace Spine.Unity
+{
+    /// <summary>Marks a string field as the name of an animation.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SpineAnimation : Attribute
+    {
+    }
+
+    /// <summary>A skeleton and its animation state, made on first use (runtime state: a clone makes its own).</summary>
+    public class SkeletonAnimation : MonoBehaviour
+    {
+        [SerializeField]
+        private string _animationName;
+        public bool loop;
+        private Skeleton _skeleton;
+        private Spine.AnimationState _state;
+
+        private void Initialize()
+        {
+            if (_skeleton != null)
+                return;
+            _skeleton = new Skeleton();
+            _state = new Spine.AnimationState();
+            if (!string.IsNullOrEmpty(_animationName))
+                _state.SetAnimation(0, _animationName, loop);
+        }
+
+        public Skeleton Skeleton { get { Initialize(); return _skeleton; } }
+        public Skeleton skeleton => Skeleton;
+        public Spine.AnimationState AnimationState { get { Initialize(); return _state; } }
+        public Spine.AnimationState state => AnimationState;
+
+        /// <summary>The animation on track 0; setting it plays it there with the current loop value.</summary>
+        public string AnimationName
+        {
+            get { return AnimationState.GetCurrent(0)?.Animation.Name; }
+            set
+            {
+                _animationName = value;
+                if (string.IsNullOrEmpty(value))
+                    AnimationState.ClearTrack(0);
+                else
+                    AnimationState.SetAnimation(0, value, loop);
+            }
+        }
+    }
+
+    /// <summary>The UI form of a skeleton; only its animation state is kept.</summary>
+    public class SkeletonGraphic : MonoBehaviour
+    {
+        private Spine.AnimationState _state;
+
+        public Spine.AnimationState AnimationState => _state ?? (_state = new Spine.AnimationState());
+    }
+}

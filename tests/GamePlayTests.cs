@@ -1,0 +1,189 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Evvezo.Data;
+using Evvezo.Utils;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Gameplay through the example's scenes and the player loop: the first song ("Warm Up") chosen
+/// from the song list, its run tapped on the chart's notes.
+/// </summary>
+[Collection("Engine")]
+public class GamePlayTests
+{
+    ResultCtrl result;
+
+    static RoadPoints Road
+    {
+        get { return RoadManager.Instance.RoadPoint; }
+    }
+
+    static int LastTap
+    {
+        get { return Road.Count - 2; }
+    }
+
+    static void Click(string name)
+    {
+        Program.Command("click " + name);
+    }
+
+    /// <summary>Start-up to the song list (lives left as given), then a click on the first row.</summary>
+    void ChooseSong(int lives = 10)
+    {
+        Engine.Reset();
+        Program.Start(Directory.CreateTempSubdirectory("ttd-gameplay-").FullName, false, null);
+        Engine.Run(4f);
+        PlayerDataService.Instance.GetPlayerData().live = lives;
+        Click("item_0");
+        Engine.Run(4f);
+        result = Object.FindObjectOfType<ResultCtrl>();
+    }
+
+    static List<NoteData> Chart()
+    {
+        List<NoteData> notes = null;
+        byte[] bytes = File.ReadAllBytes(Path.Combine(Application.streamingAssetsPath, "Songs", "song0.mid"));
+        NoteGeneration.LoadFileContent(bytes, Difficulty.Hard, n => notes = n, Assert.Fail);
+        return notes;
+    }
+
+    /// <summary>Taps the road's points from..to, each when the music reaches its note's time.</summary>
+    static void Tap(int from, int to)
+    {
+        for (int k = from; k <= to; k++)
+        {
+            float time = float.Parse(Road.pointObj[k].name);
+            while (RoadManager.Instance.CurAudio.time < time)
+            {
+                Engine.Frame(1f / 60f);
+            }
+            PlayerInput.Instance.gesture.Tap();
+        }
+    }
+
+    /// <summary>The first point after the first star's milestone: a run tapped before it and no further falls there.</summary>
+    static int AfterFirstStar()
+    {
+        List<NoteData> notes = Chart();
+        float star = notes[(int)(notes.Count * 0.3f)].timeAppear;
+        return Enumerable.Range(1, LastTap).First(k => float.Parse(Road.pointObj[k].name) > star);
+    }
+
+    void AssertEndless()
+    {
+        Assert.Equal(1.25f, RoadManager.Instance.pitchRate);
+        Assert.Equal(5f, PlayerInput.Instance.Controller.runSpeed);
+        Assert.Equal(1f, result.startWindow.alpha);
+    }
+
+    [Fact]
+    public void ChosenSongLoadsAndShowsTheStartWindow()
+    {
+        ChooseSong();
+        Assert.Equal("Warm Up", result.lbSong.text);
+        Assert.Equal(1f, result.startWindow.alpha);
+        Assert.Equal(9, PlayerDataService.Instance.GetPlayerData().live);
+        Assert.False(GameManager.Instance.loadingBar.gameObject.activeSelf);
+        Assert.Equal("Loading...100%", GameManager.Instance.loadingBar.progressBarValuePercent.text);
+        Assert.True(FileUtilities.IsFileExist("0_song0.mid"));
+        // The start point, a point per note, less the two before each of the first two stars.
+        List<NoteData> notes = Chart();
+        Assert.Equal(notes.Count - 3, Road.Count);
+        Assert.Subset(notes.Select(n => n.timeAppear.ToString()).ToHashSet(), Road.pointObj.Skip(1).Select(p => p.name).ToHashSet());
+    }
+
+    [Fact]
+    public void TappedRunWinsAndEntersEndlessMode()
+    {
+        ChooseSong();
+        Click("StartGame");
+        Tap(1, LastTap);
+        Assert.Equal((LastTap * 5).ToString(), result.ScoreText.text);
+        Engine.Run(2f);
+        AssertEndless();
+        Assert.True(Object.FindObjectsOfType<Transform>().Any(t => t.name == "endLessTitle"));
+    }
+
+    [Fact]
+    public void FallWithoutContinueShowsTheFinalResult()
+    {
+        ChooseSong();
+        Click("StartGame");
+        Engine.Run(3f);
+        Assert.False(result.btnContinue.activeSelf);
+        Assert.True(result.btnRestart.activeSelf);
+        Assert.Equal("Completed: 0%", result.completePercent.text);
+        Assert.Equal(1, PlayerDataService.Instance.GetPlayerData().gameData.totalGamePlay);
+
+        // Restarted, past the first star: the continue is offered and skipped.
+        Click("btnRestart");
+        Click("StartGame");
+        Tap(1, AfterFirstStar() - 1);
+        Engine.Run(2f);
+        Assert.True(result.btnContinue.activeSelf);
+        Click("SkipContinue");
+        Assert.True(result.btnRestart.activeSelf);
+        Assert.Equal(new[] { true, false, false }, result.activeStars.Select(s => s.activeSelf));
+        Assert.Matches("Completed: [1-9][0-9]%", result.completePercent.text);
+        PlayerDataService.Instance.Init();
+        Assert.Equal(2, PlayerDataService.Instance.GetPlayerData().gameData.totalGamePlay);
+        Assert.Equal(1, PlayerDataService.Instance.GetSongResult(0).star);
+    }
+
+    [Fact]
+    public void FallWithContinueRespawnsAtTheLastMilestone()
+    {
+        ChooseSong();
+        Click("StartGame");
+        int after = AfterFirstStar();
+        Tap(1, after - 1);
+        Engine.Run(2f);
+        Assert.Equal("FAIL", result.resultTitle.text);
+        Assert.True(result.btnContinue.activeSelf);
+        Click("btnContinue");
+        Engine.Run(2f);
+        List<NoteData> notes = Chart();
+        float star = notes[(int)(notes.Count * 0.3f)].timeAppear;
+        PointObj stone = Object.FindObjectsOfType<PointObj>().Single(p => p.tag == "MileStone" && p.name == star.ToString());
+        Assert.True(Vector3.Distance(stone.transform.position, PlayerInput.Instance.transform.position) < 0.01f);
+        Assert.Equal(star, RoadManager.Instance.CurAudio.time);
+        Assert.Equal(1f, result.startWindow.alpha);
+        Click("StartGame");
+        Tap(after, LastTap);
+        Engine.Run(2f);
+        AssertEndless();
+    }
+
+    [Fact]
+    public void PauseAndResume()
+    {
+        ChooseSong();
+        Click("StartGame");
+        // The first point always turns, so the runner is on the road while paused.
+        Tap(1, 1);
+        Click("PauseGame");
+        Vector3 at = PlayerInput.Instance.transform.position;
+        float time = RoadManager.Instance.CurAudio.time;
+        Engine.Run(2f);
+        Assert.Equal(1f, result.pauseWindow.alpha);
+        Assert.False(PlayerInput.Instance.gesture.enabled);
+        Assert.Equal(at, PlayerInput.Instance.transform.position);
+        Assert.Equal(time, RoadManager.Instance.CurAudio.time);
+        Click("ResumeGame");
+        Tap(2, LastTap);
+        Engine.Run(2f);
+        AssertEndless();
+    }
+
+    [Fact]
+    public void NoLifeLeftShowsMessage205AndLoadsNothing()
+    {
+        ChooseSong(0);
+        Assert.Equal(SingletonMono<CyraraLocalization>.Instance.GetString(205), HUDSceneCtrl.Instance.lbMessage.text);
+        Assert.Null(Object.FindObjectOfType<GameManager>());
+        Assert.Equal(0, PlayerDataService.Instance.GetPlayerData().live);
+    }
+}
