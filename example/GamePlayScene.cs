@@ -1,8 +1,6 @@
-using System;
 using Spine.Unity;
 using TouchScript.Gestures;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The engine scene "GamePlay", built in code as the scene holds it: GameManager with the loading
@@ -97,6 +95,7 @@ public static class GamePlayScene
         var controller = go.AddComponent<PlayerController>();
         controller.primaryCollider = go.AddComponent<CircleCollider2D>();
         controller.primaryCollider.radius = 0.3f;
+        // The longest a jump lasts: straight gaps of about 2 units (half a second) are jumped.
         controller.jumpDuration = 0.5f;
         controller.groundMask = 1 << RoadLayer;
         controller.runAnim = "run";

@@ -23,9 +23,9 @@ public static class MenuScene
 
     public static void Build()
     {
-        var shop = ShopScene();
-        var hud = Hud(shop);
         var manager = new GameObject("MainGameManager").AddComponent<MainGameManager>();
+        var shop = ShopScene(manager);
+        var hud = Hud(shop);
         // The UI camera sits in the HUD, which PersistentSingleton keeps across loads; on the way
         // back the new scene's HUD stays inactive, so its camera does not take Instance.
         var camera = Ui.Go("MainCameraUI", hud.transform).AddComponent<MainCameraUICtrl>();
@@ -45,14 +45,17 @@ public static class MenuScene
         new GameObject("EscapeHandler").AddComponent<EscapeHandler>();
     }
 
-    /// <summary>A SoundPalette with placeholder clips: one per SOUND_EFFECT and one music track.</summary>
+    /// <summary>
+    /// A SoundPalette with placeholder clips: one per SOUND_EFFECT (also its sounds by name and the
+    /// category "Effects") and one music track.
+    /// </summary>
     public static SoundPalette Palette()
     {
         var palette = new GameObject("SoundPalette").AddComponent<SoundPalette>();
-        palette.sounds = new List<AudioClip>();
         palette.channels = new AudioSource[0];
-        palette.categories = new SoundPalette.SoundCategory[0];
         palette.soundEffect = System.Array.ConvertAll(System.Enum.GetNames(typeof(SoundPalette.SOUND_EFFECT)), Ui.Clip);
+        palette.sounds = new List<AudioClip>(palette.soundEffect);
+        palette.categories = new[] { new SoundPalette.SoundCategory { name = "Effects", sounds = new List<AudioClip>(palette.soundEffect) } };
         palette.bgm = new[] { Ui.Clip("bgm") };
         return palette;
     }
@@ -89,6 +92,7 @@ public static class MenuScene
         var row = Ui.Rect("songItem", null, 600, 100).gameObject.AddComponent<SongItemCtrl>();
         row.lbSongName = Ui.Text("lbSongName", row.transform);
         Ui.Click(row.gameObject, row, "OnClick");
+        row.btnLeaderBoard = Ui.Button("leaderboard", row.transform, row, "OnLeaderBoardClicked").gameObject;
         list.prefab = Ui.Asset(row.gameObject);
         foreach (var method in new[] { "OnShowCharacterLayer", "ShowAds", "ShowAds2" })
         {
@@ -101,7 +105,8 @@ public static class MenuScene
     {
         var setting = Scene<SettingSceneCtrl>("SettingScene");
         var item = Ui.Rect("languageItem", null, 600, 80).gameObject.AddComponent<LanguageItemCtrl>();
-        Ui.Views(item, "pressIcon", "flagIcon", "languageName");
+        Ui.Views(item, "flagIcon", "languageName");
+        item.pressIcon = Ui.Text("pressIcon", item.transform, "selected").gameObject;
         Ui.Click(item.gameObject, item, "OnClick");
         setting.languageItemPrefab = Ui.Asset(item.gameObject);
         setting.languageContent = Ui.Rect("languageContent", setting.transform, 600, 400);
@@ -111,7 +116,7 @@ public static class MenuScene
         var statistic = Ui.Add<StatisticLayerCtrl>("statisticLayer", setting.transform, false);
         Ui.Views(statistic, "lbGamePlay", "lbBestScore", "lbAverageScore", "lbTotalScore", "lbTotalDiamond", "lbTotalBall", "lbTotalRoad", "lbTotalSwitches");
         Ui.Button("OnCloseClicked", statistic.transform, statistic);
-        Ui.Button("Show", setting.transform, statistic);
+        Ui.Button("statisticBtn", setting.transform, statistic, "Show");
         return Ui.Asset(setting.gameObject);
     }
 
@@ -123,11 +128,13 @@ public static class MenuScene
         return toggle;
     }
 
-    static GameObject ShopScene()
+    static GameObject ShopScene(MainGameManager manager)
     {
         var premium = Scene<PremiumLayerCtrl>("ShopScene");
         premium.btnRestore = Ui.Button("btnRestore", premium.transform, premium, "OnRestoreClicked").gameObject;
         Ui.Button("OnBuyPremiumClicked", premium.transform, premium);
+        Ui.Text("lbTitle", premium.transform, "Premium: no ads");
+        Ui.Button("btnBack", premium.transform, manager, "OpeneScene", "SelectSongScene");
         return Ui.Asset(premium.gameObject);
     }
 
@@ -137,6 +144,7 @@ public static class MenuScene
         var t = hud.transform;
         Ui.Views(hud, "profileHUD", "lbLife", "lifeCountDownObj", "CGMessage", "lbMessage", "infinityHeartObj", "normalHeartObj");
         hud.lifeCountDownFill = Ui.Image("lifeCountDownFill", hud.lifeCountDownObj.transform);
+        Ui.Text("lbCountDown", hud.lifeCountDownObj.transform).gameObject.AddComponent<LifeCountDownLabel>().hud = hud;
         hud.lifeCountDownObj.SetActive(false);
         Ui.Set(hud, "lbHeartDuration", Ui.Text("lbHeartDuration", Ui.Field<GameObject>(hud, "infinityHeartObj").transform));
         hud.CGMessage.alpha = 0;
@@ -170,7 +178,8 @@ public static class MenuScene
         Ui.Views(giftCharacter, "titleTMP", "avatarCharacter", "nameCharacterTMP", "starUnclockTMP");
         Ui.Set(giftCharacter, "iconCharacter", Sprites("character", 3));
         Ui.Views(Layer<NoticeUnlockCtrl>(hud, "noticeUnlockCtrl", "OnHide"), "nameSongTMP", "bgItemSong", "panelStar", "panelLock");
-        Layer<PermissionAndroidLayerCtrl>(hud, "permissionAndroidLayerCtrl", "OnAllowClicked", "OnDenyClicked");
+        var permission = Layer<PermissionAndroidLayerCtrl>(hud, "permissionAndroidLayerCtrl", "OnAllowClicked", "OnDenyClicked");
+        Ui.Text("lbMessage", permission.transform, "Allow the game to read your storage?");
         return hud;
     }
 
@@ -184,6 +193,17 @@ public static class MenuScene
             Ui.Button(method, layer.transform, layer);
         }
         return layer;
+    }
+
+    /// <summary>The HUD's life countdown (TimeCountDown) as minutes:seconds, on its own Text.</summary>
+    public class LifeCountDownLabel : MonoBehaviour
+    {
+        public HUDSceneCtrl hud;
+
+        void Update()
+        {
+            GetComponent<Text>().text = string.Format("{0:D2}:{1:D2}", hud.TimeCountDown / 60, hud.TimeCountDown % 60);
+        }
     }
 
     static Sprite[] Sprites(string name, int count)

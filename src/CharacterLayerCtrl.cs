@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Lists the profile's characters with the stars each needs; clicking an unlocked one selects it.
-/// The row prefab's root holds a Text and a Button.
+/// The row prefab's root holds a Text and a Button. Escape closes it while it shows.
 /// </summary>
 public class CharacterLayerCtrl : MonoBehaviour
 {
@@ -12,6 +12,7 @@ public class CharacterLayerCtrl : MonoBehaviour
     public Transform content;
 
     List<Text> rows = new List<Text>();
+    EscapeHandler.OnEscapeHandling previousEscape;
 
     public void OnShow()
     {
@@ -26,6 +27,23 @@ public class CharacterLayerCtrl : MonoBehaviour
             rows.Add(row.GetComponent<Text>());
         }
         Refresh();
+    }
+
+    void OnEnable()
+    {
+        if (EscapeHandler.instance != null)
+        {
+            previousEscape = EscapeHandler.instance.EscapeHandling;
+            EscapeHandler.instance.EscapeHandling = OnHide;
+        }
+    }
+
+    void OnDisable()
+    {
+        if (EscapeHandler.instance != null)
+        {
+            EscapeHandler.instance.EscapeHandling = previousEscape;
+        }
     }
 
     public void OnHide()

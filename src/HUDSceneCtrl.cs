@@ -86,8 +86,9 @@ public class HUDSceneCtrl : PersistentSingleton<HUDSceneCtrl>
         int timeAppeared = SingletonMono<MainGameManager>.instance.mainGameConfigs.PLAYER_REFILL_LIFE_SECOND - coolingSecond;
         if (PlayerDataService.instance.GetPlayerData().live < SingletonMono<MainGameManager>.instance.mainGameConfigs.PLAYER_MAX_LIFE)
         {
-            // Started by name so StopCoroutine("CountDownSecond") can end it; each call starts
-            // another copy while earlier ones keep running.
+            // Started by name so StopCoroutine("CountDownSecond") can end it; a running copy is
+            // stopped first, so only one countdown runs.
+            StopCoroutine("CountDownSecond");
             StartCoroutine("CountDownSecond", timeAppeared);
         }
         else

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Shows a song's name and the player's own best result for it. Online rankings are not rebuilt.
+/// Escape closes it while it shows.
 /// </summary>
 public class LeaderBoardUICtrl : MonoBehaviour
 {
@@ -16,6 +17,8 @@ public class LeaderBoardUICtrl : MonoBehaviour
     public Text lbSongName;
     public Text lbBestStar;
     public Text lbBestScore;
+
+    EscapeHandler.OnEscapeHandling previousEscape;
 
     /// <summary>
     /// Update first records the score of the run just played as the song's best when higher.
@@ -30,6 +33,23 @@ public class LeaderBoardUICtrl : MonoBehaviour
         SongResultData result = PlayerDataService.Instance.GetSongResult(songId);
         lbBestStar.text = result == null ? "0" : result.star.ToString();
         lbBestScore.text = result == null ? "0" : result.score.ToString();
+    }
+
+    void OnEnable()
+    {
+        if (EscapeHandler.instance != null)
+        {
+            previousEscape = EscapeHandler.instance.EscapeHandling;
+            EscapeHandler.instance.EscapeHandling = OnCloseClicked;
+        }
+    }
+
+    void OnDisable()
+    {
+        if (EscapeHandler.instance != null)
+        {
+            EscapeHandler.instance.EscapeHandling = previousEscape;
+        }
     }
 
     public void OnCloseClicked()

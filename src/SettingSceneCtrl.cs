@@ -17,7 +17,11 @@ public class SettingSceneCtrl : MonoBehaviour
     public ToggleCustom musicToggle;
 
     List<LanguageItemCtrl> languageItems = new List<LanguageItemCtrl>();
+    EscapeHandler.OnEscapeHandling previousEscape;
 
+    /// <summary>
+    /// Language items are named "language_" + their 1-based index. Escape goes back while shown.
+    /// </summary>
     void OnEnable()
     {
         if (languageItems.Count == 0)
@@ -27,6 +31,7 @@ public class SettingSceneCtrl : MonoBehaviour
             {
                 LanguageItemCtrl item = Instantiate(languageItemPrefab, languageContent).GetComponent<LanguageItemCtrl>();
                 item.SetUp(i + 1, languages[i]);
+                item.name = "language_" + (i + 1);
                 languageItems.Add(item);
             }
         }
@@ -38,10 +43,19 @@ public class SettingSceneCtrl : MonoBehaviour
         musicToggle.SetToggleStatus(PlayerPrefs.GetInt(GameConst.OPTION_MUSIC, 1) == 1);
         soundToggle.onToggleChange = OnSoundToggle;
         musicToggle.onToggleChange = OnMusicToggle;
+        if (EscapeHandler.instance != null)
+        {
+            previousEscape = EscapeHandler.instance.EscapeHandling;
+            EscapeHandler.instance.EscapeHandling = OnBackClicked;
+        }
     }
 
     void OnDisable()
     {
+        if (EscapeHandler.instance != null)
+        {
+            EscapeHandler.instance.EscapeHandling = previousEscape;
+        }
         foreach (LanguageItemCtrl item in languageItems)
         {
             languageObsever.RemoveObserver(item);

@@ -1,13 +1,16 @@
 using System.Linq;
 using Evvezo.Utils;
+using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A song list row: shows the index-th song of the song table; a click plays it.
+/// A song list row: shows the index-th song of the song table; a click plays it. Its leaderboard
+/// button, named "leaderboard_" + index, opens the song's leaderboard.
 /// </summary>
 public class SongItemCtrl : InfinityBaseDragItem
 {
     public Text lbSongName;
+    public GameObject btnLeaderBoard;
 
     ConfigSongItem Song
     {
@@ -18,6 +21,7 @@ public class SongItemCtrl : InfinityBaseDragItem
     {
         base.Reload(_index);
         lbSongName.text = Song.songName;
+        btnLeaderBoard.name = "leaderboard_" + _index;
     }
 
     public override void SelfReload()
@@ -34,5 +38,10 @@ public class SongItemCtrl : InfinityBaseDragItem
         PlayerDataService.Instance.SetSong(id);
         HUDSceneCtrl.Instance.SetupPreviousSong(id);
         SingletonMono<MainGameManager>.Instance.OpenPlaySceneUnity();
+    }
+
+    public void OnLeaderBoardClicked()
+    {
+        HUDSceneCtrl.Instance.OnShowLeaderBoard(Song.id);
     }
 }

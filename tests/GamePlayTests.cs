@@ -33,8 +33,7 @@ public class GamePlayTests
     /// <summary>Start-up to the song list (lives left as given), then a click on the first row.</summary>
     void ChooseSong(int lives = 10)
     {
-        Engine.Reset();
-        Program.Start(Directory.CreateTempSubdirectory("ttd-gameplay-").FullName, false, null);
+        StartupTests.Launch(Directory.CreateTempSubdirectory("ttd-gameplay-").FullName, false, null);
         Engine.Run(4f);
         PlayerDataService.Instance.GetPlayerData().live = lives;
         Click("item_0");
@@ -50,13 +49,13 @@ public class GamePlayTests
         return notes;
     }
 
-    /// <summary>Taps the road's points from..to, each when the music reaches its note's time.</summary>
+    /// <summary>Taps the road's points from..to, each when the music reaches its note's time (while it plays).</summary>
     static void Tap(int from, int to)
     {
         for (int k = from; k <= to; k++)
         {
             float time = float.Parse(Road.pointObj[k].name);
-            while (RoadManager.Instance.CurAudio.time < time)
+            while (RoadManager.Instance.CurAudio.time < time && RoadManager.Instance.CurAudio.isPlaying)
             {
                 Engine.Frame(1f / 60f);
             }
@@ -64,7 +63,7 @@ public class GamePlayTests
         }
     }
 
-    /// <summary>The first point after the first star's milestone: a run tapped before it and no further falls there.</summary>
+    /// <summary>The first point past the first star's milestone: a run tapped only up to it falls there.</summary>
     static int AfterFirstStar()
     {
         List<NoteData> notes = Chart();
@@ -104,7 +103,7 @@ public class GamePlayTests
         Assert.Equal((LastTap * 5).ToString(), result.ScoreText.text);
         Engine.Run(2f);
         AssertEndless();
-        Assert.True(Object.FindObjectsOfType<Transform>().Any(t => t.name == "endLessTitle"));
+        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "endLessTitle");
     }
 
     [Fact]
