@@ -31,7 +31,7 @@ public class StartupTests
     /// cleared as a new process has them (the store's controller, the plain singletons), then the
     /// host's Program.Start. Other tests may use it.
     /// </summary>
-    public static void Launch(string data, bool offline, string configUrl)
+    internal static void Launch(string data, bool offline, string configUrl)
     {
         Engine.Reset();
         const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
