@@ -11,7 +11,7 @@ using UnityEngine;
 public static class GamePlayScene
 {
     /// <summary>The road's layer: the runner's groundMask covers it and nothing else.</summary>
-    public const int RoadLayer = 8;
+    const int RoadLayer = 8;
 
     public static void Build()
     {

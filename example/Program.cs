@@ -19,7 +19,7 @@ public static class Program
     {
         string data = Setting(args, "--data", "TTD_DATA_PATH");
         string offline = args.Contains("--offline") ? "1" : Environment.GetEnvironmentVariable("TTD_OFFLINE");
-        Start(data, offline == "1" || offline == "true", Setting(args, "--config-url", "TTD_CONFIG_URL"));
+        Start(data, offline == "1", Setting(args, "--config-url", "TTD_CONFIG_URL"));
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {

@@ -31,19 +31,13 @@ public class CharacterLayerCtrl : MonoBehaviour
 
     void OnEnable()
     {
-        if (EscapeHandler.instance != null)
-        {
-            previousEscape = EscapeHandler.instance.EscapeHandling;
-            EscapeHandler.instance.EscapeHandling = OnHide;
-        }
+        previousEscape = EscapeHandler.instance.EscapeHandling;
+        EscapeHandler.instance.EscapeHandling = OnHide;
     }
 
     void OnDisable()
     {
-        if (EscapeHandler.instance != null)
-        {
-            EscapeHandler.instance.EscapeHandling = previousEscape;
-        }
+        EscapeHandler.instance.EscapeHandling = previousEscape;
     }
 
     public void OnHide()

@@ -18,40 +18,35 @@ public class ConfigString
     }
 
     /// <summary>
-    /// False, adding nothing, when the header names no language or a row's id is not a number.
+    /// False when the header names no language or a row's id is not a number.
     /// </summary>
     public bool AppendConfigFromData(string text)
     {
-        List<string[]> lines = new List<string[]>();
-        foreach (string line in text.Split('\n'))
+        bool isHeader = true;
+        foreach (string line in text.Replace("\r", "").Split('\n'))
         {
-            string trimmed = line.TrimEnd('\r');
-            if (trimmed.Trim().Length > 0 && !trimmed.StartsWith("//"))
+            if (line.Trim().Length == 0 || line.StartsWith("//"))
             {
-                lines.Add(trimmed.Split('\t'));
+                continue;
             }
-        }
-        if (lines.Count == 0 || lines[0].Length < 2)
-        {
-            return false;
-        }
-        Dictionary<int, string[]> read = new Dictionary<int, string[]>();
-        for (int i = 1; i < lines.Count; i++)
-        {
+            string[] cells = line.Split('\t');
             int id;
-            if (!int.TryParse(lines[i][0], out id))
+            if (isHeader)
+            {
+                languages = new List<string>(cells);
+                languages.RemoveAt(0);
+                isHeader = false;
+            }
+            else if (int.TryParse(cells[0], out id))
+            {
+                rows[id] = cells;
+            }
+            else
             {
                 return false;
             }
-            read[id] = lines[i];
         }
-        languages = new List<string>(lines[0]);
-        languages.RemoveAt(0);
-        foreach (KeyValuePair<int, string[]> row in read)
-        {
-            rows[row.Key] = row.Value;
-        }
-        return true;
+        return languages.Count > 0;
     }
 
     /// <summary>

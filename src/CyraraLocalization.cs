@@ -19,20 +19,11 @@ public class CyraraLocalization : SingletonMono<CyraraLocalization>
         byte[] data = FileUtilities.LoadFile("configLocalization");
         if (data == null)
         {
-            TextAsset asset = Resources.Load<TextAsset>("LocalConfigFirstTime/configLocalization");
-            if (asset == null)
-            {
-                Debug.LogError("No localization table");
-                return;
-            }
-            data = asset.bytes;
+            data = Resources.Load<TextAsset>("LocalConfigFirstTime/configLocalization").bytes;
         }
-        ConfigString table = new ConfigString();
-        if (table.AppendConfigFromData(FileUtilities.DecodeData(Encoding.UTF8.GetString(data))))
-        {
-            SetConfigString(table);
-            SetDefaultLanguage();
-        }
+        configString = new ConfigString();
+        configString.AppendConfigFromData(FileUtilities.DecodeData(Encoding.UTF8.GetString(data)));
+        SetDefaultLanguage();
     }
 
     /// <summary>

@@ -7,8 +7,8 @@ public class DownloadFileUtil : SingletonMono<DownloadFileUtil>
 {
     /// <summary>
     /// Loads url over WWW, reporting its progress each frame. A try that fails, or is still loading
-    /// after timeoutSeconds of game time, is dropped and the next one starts; after the last try
-    /// onDone gets its result.
+    /// after timeoutSeconds of game time, is dropped and the next one starts; onDone gets the first
+    /// try that loads, else the last one.
     /// </summary>
     public void OnDownloadFile(string url, Action<DownloadResult> onDone, Action<float> onProgress, float timeoutSeconds, int tries)
     {
@@ -22,17 +22,11 @@ public class DownloadFileUtil : SingletonMono<DownloadFileUtil>
         {
             result.www = new WWW(url);
             float startTime = Time.time;
-            while (true)
+            onProgress(result.www.progress);
+            while (!result.www.isDone && Time.time - startTime < timeoutSeconds)
             {
-                if (onProgress != null)
-                {
-                    onProgress(result.www.progress);
-                }
-                if (result.www.isDone || Time.time - startTime >= timeoutSeconds)
-                {
-                    break;
-                }
                 yield return null;
+                onProgress(result.www.progress);
             }
             if (!result.www.isDone)
             {

@@ -11,9 +11,8 @@ public class GConfigDataTable<T> : IConfigDataTable where T : class
 {
     protected List<T> records = new List<T>();
     private string tableName;
-    private Dictionary<string, object> indexes = new Dictionary<string, object>();
+    private Dictionary<string, Dictionary<object, T>> indexes = new Dictionary<string, Dictionary<object, T>>();
     private bool isAppending;
-    private int loadStart;
 
     public GConfigDataTable(string name)
     {
@@ -26,15 +25,14 @@ public class GConfigDataTable<T> : IConfigDataTable where T : class
     }
 
     /// <summary>
-    /// Adds the rows of text and calls OnDataLoaded for them (at EndLoadAppend when inside
+    /// Adds the rows of text, then calls OnDataLoaded (at EndLoadAppend when inside
     /// BeginLoadAppend). False, adding nothing, when the text does not parse.
     /// </summary>
     public bool AppendConfigFromData(string text)
     {
-        T[] rows;
         try
         {
-            rows = new FileHelperEngine<T>().ReadString(text);
+            records.AddRange(new FileHelperEngine<T>().ReadString(text));
         }
         catch (FileHelpersException e)
         {
@@ -43,12 +41,7 @@ public class GConfigDataTable<T> : IConfigDataTable where T : class
         }
         if (!isAppending)
         {
-            loadStart = records.Count;
-        }
-        records.AddRange(rows);
-        if (!isAppending)
-        {
-            NotifyLoaded();
+            OnDataLoaded();
         }
         return true;
     }
@@ -56,42 +49,17 @@ public class GConfigDataTable<T> : IConfigDataTable where T : class
     public void BeginLoadAppend()
     {
         isAppending = true;
-        loadStart = records.Count;
     }
 
     public void LoadFromAssetPath(string path)
     {
-        TextAsset asset = Resources.Load<TextAsset>(path);
-        if (asset == null)
-        {
-            Debug.LogError(tableName + ": no asset " + path);
-            return;
-        }
-        AppendConfigFromData(asset.text);
+        AppendConfigFromData(Resources.Load<TextAsset>(path).text);
     }
 
     public void EndLoadAppend()
     {
         isAppending = false;
-        NotifyLoaded();
-    }
-
-    /// <summary>
-    /// While OnDataLoaded runs, records holds only the rows of this load, so each row reaches it
-    /// once however many times the table is appended to.
-    /// </summary>
-    private void NotifyLoaded()
-    {
-        List<T> all = records;
-        records = all.GetRange(loadStart, all.Count - loadStart);
-        try
-        {
-            OnDataLoaded();
-        }
-        finally
-        {
-            records = all;
-        }
+        OnDataLoaded();
     }
 
     protected virtual void OnDataLoaded()
@@ -99,21 +67,17 @@ public class GConfigDataTable<T> : IConfigDataTable where T : class
     }
 
     /// <summary>
-    /// Indexes the rows in records by the value of their field fieldName; rows indexed before stay.
+    /// Indexes the rows by the value of their field fieldName.
     /// </summary>
     public void RebuildIndexField<K>(string fieldName)
     {
-        object index;
-        if (!indexes.TryGetValue(fieldName, out index))
-        {
-            index = new Dictionary<K, T>();
-            indexes[fieldName] = index;
-        }
         FieldInfo field = typeof(T).GetField(fieldName);
+        Dictionary<object, T> index = new Dictionary<object, T>();
         foreach (T record in records)
         {
-            ((Dictionary<K, T>)index)[(K)field.GetValue(record)] = record;
+            index[field.GetValue(record)] = record;
         }
+        indexes[fieldName] = index;
     }
 
     /// <summary>
@@ -121,11 +85,11 @@ public class GConfigDataTable<T> : IConfigDataTable where T : class
     /// </summary>
     public T FindRecordByIndex<K>(string fieldName, K key)
     {
-        object index;
+        Dictionary<object, T> index;
         T record = null;
         if (indexes.TryGetValue(fieldName, out index))
         {
-            ((Dictionary<K, T>)index).TryGetValue(key, out record);
+            index.TryGetValue(key, out record);
         }
         return record;
     }

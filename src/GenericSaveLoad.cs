@@ -1,4 +1,3 @@
-using System;
 using System.Text;
 using FullSerializer;
 using UnityEngine;
@@ -15,35 +14,24 @@ namespace Evvezo.Utils
         /// </summary>
         public static T LoadObjectFromFile<T>(string name) where T : new()
         {
-            byte[] data = FileUtilities.LoadFile(name);
             T obj = new T();
+            byte[] data = FileUtilities.LoadFile(name);
             if (data == null)
             {
                 return obj;
             }
-            try
+            fsData json = fsJsonParser.Parse(FileUtilities.DecodeData(Encoding.UTF8.GetString(data)));
+            if (FileUtilities.JSONSerializer.TryDeserialize(json, ref obj).Failed)
             {
-                fsData json = fsJsonParser.Parse(FileUtilities.DecodeData(Encoding.UTF8.GetString(data)));
-                if (!FileUtilities.JSONSerializer.TryDeserialize(json, ref obj).Failed && obj != null)
-                {
-                    return obj;
-                }
+                Debug.LogWarning("Cannot read " + name);
             }
-            catch (Exception e)
-            {
-                Debug.LogWarning("Cannot read " + name + ": " + e.Message);
-            }
-            return new T();
+            return obj;
         }
 
         public static void SaveObjectToFile<T>(T obj, string name)
         {
             fsData json;
-            if (FileUtilities.JSONSerializer.TrySerialize(obj, out json).Failed)
-            {
-                Debug.LogError("Cannot write " + name);
-                return;
-            }
+            FileUtilities.JSONSerializer.TrySerialize(obj, out json);
             SaveTextToFile(fsJsonPrinter.CompressedJson(json), name);
         }
 

@@ -37,19 +37,13 @@ public class LeaderBoardUICtrl : MonoBehaviour
 
     void OnEnable()
     {
-        if (EscapeHandler.instance != null)
-        {
-            previousEscape = EscapeHandler.instance.EscapeHandling;
-            EscapeHandler.instance.EscapeHandling = OnCloseClicked;
-        }
+        previousEscape = EscapeHandler.instance.EscapeHandling;
+        EscapeHandler.instance.EscapeHandling = OnCloseClicked;
     }
 
     void OnDisable()
     {
-        if (EscapeHandler.instance != null)
-        {
-            EscapeHandler.instance.EscapeHandling = previousEscape;
-        }
+        EscapeHandler.instance.EscapeHandling = previousEscape;
     }
 
     public void OnCloseClicked()

@@ -43,19 +43,13 @@ public class SettingSceneCtrl : MonoBehaviour
         musicToggle.SetToggleStatus(PlayerPrefs.GetInt(GameConst.OPTION_MUSIC, 1) == 1);
         soundToggle.onToggleChange = OnSoundToggle;
         musicToggle.onToggleChange = OnMusicToggle;
-        if (EscapeHandler.instance != null)
-        {
-            previousEscape = EscapeHandler.instance.EscapeHandling;
-            EscapeHandler.instance.EscapeHandling = OnBackClicked;
-        }
+        previousEscape = EscapeHandler.instance.EscapeHandling;
+        EscapeHandler.instance.EscapeHandling = OnBackClicked;
     }
 
     void OnDisable()
     {
-        if (EscapeHandler.instance != null)
-        {
-            EscapeHandler.instance.EscapeHandling = previousEscape;
-        }
+        EscapeHandler.instance.EscapeHandling = previousEscape;
         foreach (LanguageItemCtrl item in languageItems)
         {
             languageObsever.RemoveObserver(item);
@@ -73,11 +67,7 @@ public class SettingSceneCtrl : MonoBehaviour
         PlayerPrefs.SetInt(GameConst.OPTION_MUSIC, isOn ? 1 : 0);
         SoundPalette palette = SoundPalette.Instance;
         palette.volumeMultiplier = isOn ? 1 : 0;
-        // The palette makes its music source in Start.
-        if (palette.bgmSource != null)
-        {
-            palette.bgmSource.volume = palette.volumeMultiplier * 0.6f;
-        }
+        palette.bgmSource.volume = palette.volumeMultiplier * 0.6f;
     }
 
     public void OnBackClicked()

@@ -24,14 +24,6 @@ public class SongItemCtrl : InfinityBaseDragItem
         btnLeaderBoard.name = "leaderboard_" + _index;
     }
 
-    public override void SelfReload()
-    {
-        if (Index != int.MinValue)
-        {
-            Reload(Index);
-        }
-    }
-
     public void OnClick()
     {
         int id = Song.id;

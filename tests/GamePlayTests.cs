@@ -5,6 +5,7 @@ using Evvezo.Data;
 using Evvezo.Utils;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Gameplay through the example's scenes and the player loop: the first song ("Warm Up") chosen
@@ -25,20 +26,12 @@ public class GamePlayTests
         get { return Road.Count - 2; }
     }
 
-    static void Click(string name)
-    {
-        Program.Command("click " + name);
-    }
-
     /// <summary>Start-up to the song list (lives left as given), then a click on the first row.</summary>
     void ChooseSong(int lives = 10)
     {
-        StartupTests.Launch(Directory.CreateTempSubdirectory("ttd-gameplay-").FullName, false, null);
-        Engine.Run(4f);
-        PlayerDataService.Instance.GetPlayerData().live = lives;
-        Click("item_0");
-        Engine.Run(4f);
-        result = Object.FindObjectOfType<ResultCtrl>();
+        Start(NewFolder());
+        Profile.live = lives;
+        result = PlayFirstSong();
     }
 
     static List<NoteData> Chart()
@@ -49,25 +42,17 @@ public class GamePlayTests
         return notes;
     }
 
-    /// <summary>Taps the road's points from..to, each when the music reaches its note's time (while it plays).</summary>
-    static void Tap(int from, int to)
+    /// <summary>The time of the first star's milestone.</summary>
+    static float FirstStar()
     {
-        for (int k = from; k <= to; k++)
-        {
-            float time = float.Parse(Road.pointObj[k].name);
-            while (RoadManager.Instance.CurAudio.time < time && RoadManager.Instance.CurAudio.isPlaying)
-            {
-                Engine.Frame(1f / 60f);
-            }
-            PlayerInput.Instance.gesture.Tap();
-        }
+        List<NoteData> notes = Chart();
+        return notes[(int)(notes.Count * 0.3f)].timeAppear;
     }
 
     /// <summary>The first point past the first star's milestone: a run tapped only up to it falls there.</summary>
     static int AfterFirstStar()
     {
-        List<NoteData> notes = Chart();
-        float star = notes[(int)(notes.Count * 0.3f)].timeAppear;
+        float star = FirstStar();
         return Enumerable.Range(1, LastTap).First(k => float.Parse(Road.pointObj[k].name) > star);
     }
 
@@ -84,7 +69,7 @@ public class GamePlayTests
         ChooseSong();
         Assert.Equal("Warm Up", result.lbSong.text);
         Assert.Equal(1f, result.startWindow.alpha);
-        Assert.Equal(9, PlayerDataService.Instance.GetPlayerData().live);
+        Assert.Equal(9, Profile.live);
         Assert.False(GameManager.Instance.loadingBar.gameObject.activeSelf);
         Assert.Equal("Loading...100%", GameManager.Instance.loadingBar.progressBarValuePercent.text);
         Assert.True(FileUtilities.IsFileExist("0_song0.mid"));
@@ -103,7 +88,7 @@ public class GamePlayTests
         Assert.Equal((LastTap * 5).ToString(), result.ScoreText.text);
         Engine.Run(2f);
         AssertEndless();
-        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "endLessTitle");
+        Assert.NotNull(Shown("endLessTitle"));
     }
 
     [Fact]
@@ -115,7 +100,7 @@ public class GamePlayTests
         Assert.False(result.btnContinue.activeSelf);
         Assert.True(result.btnRestart.activeSelf);
         Assert.Equal("Completed: 0%", result.completePercent.text);
-        Assert.Equal(1, PlayerDataService.Instance.GetPlayerData().gameData.totalGamePlay);
+        Assert.Equal(1, Profile.gameData.totalGamePlay);
 
         // Restarted, past the first star: the continue is offered and skipped.
         Click("btnRestart");
@@ -128,7 +113,7 @@ public class GamePlayTests
         Assert.Equal(new[] { true, false, false }, result.activeStars.Select(s => s.activeSelf));
         Assert.Matches("Completed: [1-9][0-9]%", result.completePercent.text);
         PlayerDataService.Instance.Init();
-        Assert.Equal(2, PlayerDataService.Instance.GetPlayerData().gameData.totalGamePlay);
+        Assert.Equal(2, Profile.gameData.totalGamePlay);
         Assert.Equal(1, PlayerDataService.Instance.GetSongResult(0).star);
     }
 
@@ -144,8 +129,7 @@ public class GamePlayTests
         Assert.True(result.btnContinue.activeSelf);
         Click("btnContinue");
         Engine.Run(2f);
-        List<NoteData> notes = Chart();
-        float star = notes[(int)(notes.Count * 0.3f)].timeAppear;
+        float star = FirstStar();
         PointObj stone = Object.FindObjectsOfType<PointObj>().Single(p => p.tag == "MileStone" && p.name == star.ToString());
         Assert.True(Vector3.Distance(stone.transform.position, PlayerInput.Instance.transform.position) < 0.01f);
         Assert.Equal(star, RoadManager.Instance.CurAudio.time);
@@ -183,6 +167,6 @@ public class GamePlayTests
         ChooseSong(0);
         Assert.Equal(SingletonMono<CyraraLocalization>.Instance.GetString(205), HUDSceneCtrl.Instance.lbMessage.text);
         Assert.Null(Object.FindObjectOfType<GameManager>());
-        Assert.Equal(0, PlayerDataService.Instance.GetPlayerData().live);
+        Assert.Equal(0, Profile.live);
     }
 }

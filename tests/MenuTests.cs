@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -8,6 +7,7 @@ using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -17,98 +17,41 @@ using Object = UnityEngine.Object;
 [Collection("Engine")]
 public class MenuTests
 {
-    readonly string data = Directory.CreateTempSubdirectory("ttd-menu-").FullName;
-
-    void Start(string configUrl = null)
-    {
-        StartupTests.Launch(data, false, configUrl);
-        Engine.Run(4f);
-    }
-
-    static void Click(string name)
-    {
-        Program.Command("click " + name);
-    }
-
-    static PlayerDataModel Data
-    {
-        get { return PlayerDataService.Instance.GetPlayerData(); }
-    }
-
-    static long Now()
-    {
-        return (long)(DateTime.Now - TimeHelper.dt1970).TotalSeconds;
-    }
-
-    /// <summary>The active object of that name (a view is shown when it is active in the scene).</summary>
-    static GameObject Shown(string name)
-    {
-        return Object.FindObjectsOfType<Transform>().SingleOrDefault(t => t.name == name)?.gameObject;
-    }
-
-    static string TextOf(string name)
-    {
-        return Shown(name).GetComponent<Text>().text;
-    }
-
-    /// <summary>Writes the bundled main config changed by edit into the data folder; returns its URL.</summary>
-    string Config(Action<JsonNode> edit)
-    {
-        var config = JsonNode.Parse(File.ReadAllText(Path.Combine(Engine.AssetsPath, "Resources", "LocalConfigFirstTime", "gameconfig.json")));
-        edit(config);
-        File.WriteAllText(Path.Combine(data, "gameconfig.json"), config.ToJsonString());
-        return new Uri(Path.Combine(data, "gameconfig.json")).AbsoluteUri;
-    }
+    readonly string data = NewFolder();
 
     /// <summary>Characters: Default, Cat (unlocked), Fox (3 stars, locked).</summary>
     string CharacterConfig()
     {
-        return Config(c => c["characterUnclock"] = JsonNode.Parse("[" +
+        return Config(data, c => c["characterUnclock"] = JsonNode.Parse("[" +
             "{\"Id\":0,\"IsUnclock\":true,\"Name\":\"Default\",\"NameSkin\":\"default\",\"Price\":\"\",\"IsBuy\":true}," +
             "{\"Id\":1,\"IsUnclock\":true,\"Name\":\"Cat\",\"NameSkin\":\"cat\",\"Price\":\"\"}," +
             "{\"Id\":2,\"Star\":3,\"Name\":\"Fox\",\"NameSkin\":\"fox\",\"Price\":\"\"}]"));
     }
 
-    /// <summary>From the song list, loads the first song; its result screen.</summary>
-    static ResultCtrl Play()
-    {
-        Click("item_0");
-        Engine.Run(4f);
-        return Object.FindObjectOfType<ResultCtrl>();
-    }
-
     /// <summary>Plays the first song: taps the first taps points on their notes, then falls.</summary>
     static void PlayAndFall(int taps)
     {
-        Play();
+        PlayFirstSong();
         Click("StartGame");
-        for (int k = 1; k <= taps; k++)
-        {
-            float time = float.Parse(RoadManager.Instance.RoadPoint.pointObj[k].name);
-            while (RoadManager.Instance.CurAudio.time < time)
-            {
-                Engine.Frame(1f / 60f);
-            }
-            PlayerInput.Instance.gesture.Tap();
-        }
+        Tap(1, taps);
         Engine.Run(3f);
     }
 
     [Fact]
     public void LivesRefillWhileClosedAndOverTime()
     {
-        Start();
-        Data.live = 7;
-        Data.lastAddLifeMillisecond = Now() - 3 * 180 - 10;
+        Start(data);
+        Profile.live = 7;
+        Profile.lastAddLifeMillisecond = Now() - 3 * 180 - 10;
         PlayerDataService.Instance.Save();
-        Start();
+        Start(data);
         Assert.Equal("10", TextOf("lbLife"));
         Assert.Null(Shown("lifeCountDownObj"));
 
-        Data.live = 9;
-        Data.lastAddLifeMillisecond = Now() - 30;
+        Profile.live = 9;
+        Profile.lastAddLifeMillisecond = Now() - 30;
         PlayerDataService.Instance.Save();
-        Start();
+        Start(data);
         Assert.Equal("9", TextOf("lbLife"));
         int left = HUDSceneCtrl.Instance.TimeCountDown;
         Assert.InRange(left, 140, 150);
@@ -123,23 +66,22 @@ public class MenuTests
     [Fact]
     public void UnlimitedLivesShowTheHeartAndSpendNone()
     {
-        Start();
+        Start(data);
         Assert.NotNull(Shown("normalHeartObj"));
-        Data.last24HourFreeLifeActive = Now() - 23 * 3600;
+        Profile.last24HourFreeLifeActive = Now() - 23 * 3600;
         PlayerDataService.Instance.Save();
-        Start();
+        Start(data);
         Assert.Null(Shown("normalHeartObj"));
         Assert.Matches("^00:59:5[0-9]$", TextOf("lbHeartDuration"));
-        Click("item_0");
-        Engine.Run(4f);
+        PlayFirstSong();
         Assert.NotNull(Object.FindObjectOfType<GameManager>());
-        Assert.Equal(10, Data.live);
+        Assert.Equal(10, Profile.live);
     }
 
     [Fact]
     public void LanguageAndTogglesAreSavedAndApplied()
     {
-        Start();
+        Start(data);
         Click("settingBtn");
         Assert.Equal("English", Shown("language_1").GetComponent<LanguageItemCtrl>().languageName.text);
         Click("language_2");
@@ -151,7 +93,7 @@ public class MenuTests
         Assert.Equal(0f, SoundPalette.Instance.bgmSource.volume);
         Click("OnBackClicked");
 
-        Start();
+        Start(data);
         Assert.Equal("Plus de vies.", SingletonMono<CyraraLocalization>.Instance.GetString(205));
         Assert.Equal(0f, SoundPalette.Instance.bgmSource.volume);
         Click("settingBtn");
@@ -167,7 +109,7 @@ public class MenuTests
     [Fact]
     public void LeaderBoardAndStatisticShowThePlayedRun()
     {
-        Start();
+        Start(data);
         PlayAndFall(2);
         Click("btnLeaderBoard");
         var board = Object.FindObjectOfType<LeaderBoardUICtrl>();
@@ -188,7 +130,7 @@ public class MenuTests
     [Fact]
     public void BuyDiamondLayerHidesOrOpensTheShop()
     {
-        Start();
+        Start(data);
         Click("ShowBuyDiamondLayer");
         Engine.Run(1f);
         var layer = Object.FindObjectOfType<BuyDiamondLayerCtrl>();
@@ -211,7 +153,7 @@ public class MenuTests
     [Fact]
     public void UnlockedCharacterIsChosenAndWornOnTheResultScreen()
     {
-        Start(CharacterConfig());
+        Start(data, CharacterConfig());
         Click("OnShowCharacterLayer");
         Assert.Equal("Fox - 3 stars (locked)", TextOf("character_2"));
         Click("character_2");
@@ -219,17 +161,17 @@ public class MenuTests
         Assert.Equal(new[] { "Default - 0 stars", "Cat - 0 stars (selected)" }, new[] { TextOf("character_0"), TextOf("character_1") });
         Program.Command("key escape");
         Assert.Null(Shown("characterLayerCtrl"));
-        Assert.Equal("cat", Ui.Field<SkeletonAnimation>(Play(), "playAnimation").skeleton.Skin.Name);
+        Assert.Equal("cat", Ui.Field<SkeletonAnimation>(PlayFirstSong(), "playAnimation").skeleton.Skin.Name);
     }
 
     [Fact]
     public void PermissionIsAskedOnce()
     {
-        Start();
+        Start(data);
         Assert.NotNull(Shown("permissionAndroidLayerCtrl"));
         Click("OnDenyClicked");
         Assert.Null(Shown("permissionAndroidLayerCtrl"));
-        Start();
+        Start(data);
         Assert.Null(Shown("permissionAndroidLayerCtrl"));
         Assert.Equal(2, PlayerPrefs.GetInt(GameConst.PERMISSION_REQUEST));
     }
@@ -237,11 +179,11 @@ public class MenuTests
     [Fact]
     public void GiftCharacterEquipsAndGiftSongPlays()
     {
-        Start(CharacterConfig());
-        Data.isGiftSong = true;
-        Data.IDSongGift = 1;
-        Data.isGiftCharacter = true;
-        Data.IDCharacterGift = 2;
+        Start(data, CharacterConfig());
+        Profile.isGiftSong = true;
+        Profile.IDSongGift = 1;
+        Profile.isGiftCharacter = true;
+        Profile.IDCharacterGift = 2;
         PlayerDataService.Instance.Save();
         PlayAndFall(0);
         Click("BackToMainMenu");
@@ -249,11 +191,11 @@ public class MenuTests
         Assert.Equal("Night Run", TextOf("songNameTMP"));
         Assert.Equal("Get 3 stars to unlock", Shown("starUnclockTMP").GetComponent<TMPro.TextMeshProUGUI>().text);
         Click("Equip");
-        Assert.Equal(2, Data.IDCharacterSelect);
+        Assert.Equal(2, Profile.IDCharacterSelect);
         Assert.Null(Shown("giftCharacterCtrl"));
         Click("PlaySong");
         Engine.Run(4f);
-        Assert.Equal(1, Data.settingPlayerData.song);
+        Assert.Equal(1, Profile.settingPlayerData.song);
         Assert.Equal("Night Run", Object.FindObjectOfType<ResultCtrl>().lbSong.text);
     }
 
@@ -265,12 +207,7 @@ public class MenuTests
         {
             songs.Append(i + "\tSong " + i + "\tTester\ttrue\tSongs/song0.wav\tSongs/song0.mid\tfalse\t0\t0\n");
         }
-        File.WriteAllText(Path.Combine(data, "songs.txt"), songs.ToString());
-        Start(Config(c =>
-        {
-            c["ConfigSongData_Version"] = 2;
-            c["ConfigSongData_Link"] = new Uri(Path.Combine(data, "songs.txt")).AbsoluteUri;
-        }));
+        Start(data, NewerSongConfig(data, songs.ToString()));
         var list = Object.FindObjectOfType<InfinityScrollView>();
         Action<float> fling = speed =>
         {
@@ -288,7 +225,7 @@ public class MenuTests
         fling(-2000f);
         int shown = (int)(list.content.anchoredPosition.y / 100) + 2;
         Click("item_" + shown);
-        Assert.Equal(shown, Data.settingPlayerData.song);
+        Assert.Equal(shown, Profile.settingPlayerData.song);
     }
 
     [Fact]
@@ -331,7 +268,7 @@ public class MenuTests
     [Fact]
     public void SoundPalettePlaysByNameAndCategoryOnFreeChannels()
     {
-        Start();
+        Start(data);
         SoundPalette palette = SoundPalette.Instance;
         Assert.Equal(0.6f, palette.bgmSource.volume, 4);
         Assert.True(palette.bgmSource.isPlaying);

@@ -1,7 +1,6 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 [Collection("Engine")]
 public class ProfileTests
@@ -13,8 +12,7 @@ public class ProfileTests
     public ProfileTests()
     {
         Engine.Reset();
-        Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "profile-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Engine.PersistentDataPath);
+        Engine.PersistentDataPath = NewFolder();
         configs.characterUnclock.Add(new ItemInfo { Id = 0, Name = "Runner", IsUnclock = true });
         configs.characterUnclock.Add(new ItemInfo { Id = 1, Name = "Cat", Star = 3 });
         configs.characterUnclock.Add(new ItemInfo { Id = 2, Name = "Fox", Star = 5 });
@@ -25,27 +23,17 @@ public class ProfileTests
         service.OnInfinityLifeChange += () => infinityEvents++;
     }
 
-    static long Now()
-    {
-        return (long)(DateTime.Now - TimeHelper.dt1970).TotalSeconds;
-    }
-
-    PlayerDataModel Data
-    {
-        get { return service.GetPlayerData(); }
-    }
-
     [Fact]
     public void SpendingStopsAtZero()
     {
-        Assert.Equal(2, Data.live);
+        Assert.Equal(2, Profile.live);
         Assert.True(service.SpendOneLive());
-        Assert.InRange(Data.lastAddLifeMillisecond, Now() - 5, Now());
-        Data.lastAddLifeMillisecond = 7;
+        Assert.InRange(Profile.lastAddLifeMillisecond, Now() - 5, Now());
+        Profile.lastAddLifeMillisecond = 7;
         Assert.True(service.SpendOneLive());
-        Assert.Equal(7, Data.lastAddLifeMillisecond);
+        Assert.Equal(7, Profile.lastAddLifeMillisecond);
         Assert.False(service.SpendOneLive());
-        Assert.Equal(0, Data.live);
+        Assert.Equal(0, Profile.live);
         Assert.Equal(2, lifeEvents);
     }
 
@@ -58,7 +46,7 @@ public class ProfileTests
         {
             Assert.True(service.SpendOneLive());
         }
-        Assert.Equal(2, Data.live);
+        Assert.Equal(2, Profile.live);
         Assert.Equal(0, lifeEvents);
     }
 
@@ -67,19 +55,19 @@ public class ProfileTests
     {
         service.SpendOneLive();
         service.SpendOneLive();
-        long clock = Data.lastAddLifeMillisecond;
+        long clock = Profile.lastAddLifeMillisecond;
         service.AddLiveByCountDown(1);
-        Assert.Equal(1, Data.live);
-        Assert.Equal(clock + 100, Data.lastAddLifeMillisecond);
+        Assert.Equal(1, Profile.live);
+        Assert.Equal(clock + 100, Profile.lastAddLifeMillisecond);
         service.AddLiveByCountDown(3);
-        Assert.Equal(2, Data.live);
+        Assert.Equal(2, Profile.live);
         service.AddLiveByCountDown(0);
         service.AddLiveByCountDown(1);
         Assert.Equal(4, lifeEvents);
         service.Add50Lifes();
-        Assert.Equal(52, Data.live);
+        Assert.Equal(52, Profile.live);
         service.AddLiveByCountDown(1);
-        Assert.Equal(52, Data.live);
+        Assert.Equal(52, Profile.live);
         Assert.Equal(5, lifeEvents);
     }
 
@@ -89,16 +77,16 @@ public class ProfileTests
         service.SetSong(1);
         service.AddResultGamePlay(new ResultGamePlayData { star = 2 }, true);
         service.AddResultGamePlay(new ResultGamePlayData { star = 1 }, true);
-        Assert.Equal(2, Data.gameData.totalGamePlay);
+        Assert.Equal(2, Profile.gameData.totalGamePlay);
         Assert.Equal(2, service.GetSongResult(1).star);
-        Assert.False(Data.gameData.characterUnclock[1].IsUnclock);
+        Assert.False(Profile.gameData.characterUnclock[1].IsUnclock);
         service.SetSong(2);
         service.AddResultGamePlay(new ResultGamePlayData { star = 3 }, true);
-        Assert.True(Data.gameData.characterUnclock[1].IsUnclock);
-        Assert.True(Data.gameData.characterUnclock[2].IsUnclock);
-        Assert.False(Data.gameData.characterUnclock[3].IsUnclock);
+        Assert.True(Profile.gameData.characterUnclock[1].IsUnclock);
+        Assert.True(Profile.gameData.characterUnclock[2].IsUnclock);
+        Assert.False(Profile.gameData.characterUnclock[3].IsUnclock);
         service.ActiveCharacter();
-        Assert.True(Data.gameData.characterUnclock[3].IsBuy && Data.gameData.characterUnclock[3].IsUnclock);
+        Assert.True(Profile.gameData.characterUnclock[3].IsBuy && Profile.gameData.characterUnclock[3].IsUnclock);
         Assert.False(configs.characterUnclock[1].IsUnclock);
     }
 
@@ -110,16 +98,16 @@ public class ProfileTests
         service.SetPremiumVersion(true);
         service.AddResultGamePlay(new ResultGamePlayData { star = 3 }, true);
         service.SetBestScore(4, 120);
-        PlayerDataModel before = Data;
+        PlayerDataModel before = Profile;
         service.Init();
-        Assert.NotSame(before, Data);
-        Assert.Equal(4, Data.settingPlayerData.song);
-        Assert.Equal(1, Data.live);
-        Assert.Equal(before.lastAddLifeMillisecond, Data.lastAddLifeMillisecond);
-        Assert.True(Data.isPremiumGame);
-        Assert.Equal(1, Data.gameData.totalGamePlay);
+        Assert.NotSame(before, Profile);
+        Assert.Equal(4, Profile.settingPlayerData.song);
+        Assert.Equal(1, Profile.live);
+        Assert.Equal(before.lastAddLifeMillisecond, Profile.lastAddLifeMillisecond);
+        Assert.True(Profile.isPremiumGame);
+        Assert.Equal(1, Profile.gameData.totalGamePlay);
         Assert.Equal(120, service.GetSongResult(4).score);
-        Assert.True(Data.gameData.characterUnclock[1].IsUnclock);
-        Assert.Equal("King", Data.gameData.characterUnclock[3].Name);
+        Assert.True(Profile.gameData.characterUnclock[1].IsUnclock);
+        Assert.Equal("King", Profile.gameData.characterUnclock[3].Name);
     }
 }

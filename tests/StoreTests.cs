@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The store, through the stand-in store (unpaid unless the test approves a purchase), and the
@@ -15,29 +15,17 @@ using Xunit;
 public class StoreTests
 {
     const string RemoveAds = "com.evvezo.ttd.removeads", Lives = "com.evvezo.ttd.50live", Day = "com.evvezo.ttd.24h", Character = "com.evvezo.ttd.character";
-    readonly string data = Directory.CreateTempSubdirectory("ttd-store-").FullName;
+    readonly string data = NewFolder();
     ResultCtrl result;
-
-    static PlayerDataModel Profile
-    {
-        get { return PlayerDataService.Instance.GetPlayerData(); }
-    }
 
     static GameConfigs Configs
     {
         get { return MainGameManager.Instance.mainGameConfigs; }
     }
 
-    static int Shown
+    static int Interstitials
     {
         get { return AdsService.Instance.InterstitialsShown; }
-    }
-
-    void Start(string configUrl = null)
-    {
-        StartupTests.Launch(data, false, configUrl);
-        Engine.Run(4f);
-        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<SongItemCtrl>());
     }
 
     /// <summary>Buys through IAPService and lets the store answer; returns the answer.</summary>
@@ -62,27 +50,25 @@ public class StoreTests
     /// <summary>The first song's start window, after gamesPlayed games (the bundled config: an ad every third fail).</summary>
     void ChooseSong(int gamesPlayed)
     {
-        Start();
+        Start(data);
         Profile.gameData.totalGamePlay = gamesPlayed;
-        Program.Command("click item_0");
-        Engine.Run(4f);
-        result = UnityEngine.Object.FindObjectOfType<ResultCtrl>();
+        result = PlayFirstSong();
     }
 
     /// <summary>A run left untapped falls at the first turn; the fail screen shows, then the restart.</summary>
     int Fall()
     {
-        Program.Command("click StartGame");
+        Click("StartGame");
         Engine.Run(3f);
         Assert.True(result.btnRestart.activeSelf);
-        Program.Command("click btnRestart");
-        return Shown;
+        Click("btnRestart");
+        return Interstitials;
     }
 
     [Fact]
     public void UnpaidPurchaseAnswersFalseWithTheStoresReasonAndGrantsNothing()
     {
-        Start();
+        Start(data);
         Assert.Equal(new[] { Lives, Day }, UnityIAP.Instance.listProductIDConsumable);
         Assert.Equal(new[] { RemoveAds, Character }, UnityIAP.Instance.listProductIDNonConsumable);
         Assert.Empty(UnityIAP.Instance.listSubscriptionId);
@@ -102,11 +88,12 @@ public class StoreTests
     public void StoreWithNoProductsStillOpensTheSongList()
     {
         File.WriteAllText(Path.Combine(data, "iap.txt"), "productID\ttype\ncom.evvezo.ttd.gift\tBUNDLE\n");
-        var config = JsonNode.Parse(File.ReadAllText(Path.Combine(Engine.AssetsPath, "Resources", "LocalConfigFirstTime", "gameconfig.json")));
-        config["ConfigIAPData_Version"] = 2;
-        config["ConfigIAPData_Link"] = new Uri(Path.Combine(data, "iap.txt")).AbsoluteUri;
-        File.WriteAllText(Path.Combine(data, "gameconfig.json"), config.ToJsonString());
-        Start(new Uri(Path.Combine(data, "gameconfig.json")).AbsoluteUri);
+        Start(data, Config(data, c =>
+        {
+            c["ConfigIAPData_Version"] = 2;
+            c["ConfigIAPData_Link"] = Url(Path.Combine(data, "iap.txt"));
+        }));
+        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<SongItemCtrl>());
         string reason = null;
         UnityIAP.Instance.onFinishPurchase += (ok, id, why) => reason = why;
         IAPService.Instance.BuyItemWithProductID(RemoveAds);
@@ -117,7 +104,7 @@ public class StoreTests
     [Fact]
     public void ApprovedPurchasesGrantTheirProducts()
     {
-        Start();
+        Start(data);
         Profile.gameData.characterUnclock.Add(new ItemInfo { Id = 1, Name = "King", Price = "2.99" });
         foreach (string id in new[] { RemoveAds, Lives, Day, Character })
         {
@@ -131,23 +118,23 @@ public class StoreTests
         Assert.True(PlayerDataService.Instance.SpendOneLive());
         Assert.Equal(60, Profile.live);
         Assert.True(Profile.gameData.characterUnclock[1].IsBuy && Profile.gameData.characterUnclock[1].IsUnclock);
-        Program.Command("click ShowAds");
-        Assert.Equal(0, Shown);
+        Click("ShowAds");
+        Assert.Equal(0, Interstitials);
     }
 
     [Fact]
     public void PremiumLayerBuysRemoveAdsHidesAndRestores()
     {
-        Start();
+        Start(data);
         HUDSceneCtrl.Instance.ShowPremiumLayer();
         PremiumLayerCtrl layer = UnityEngine.Object.FindObjectOfType<PremiumLayerCtrl>();
-        Assert.Contains("Restore on this platform not work", Output(() => Program.Command("click btnRestore")));
-        Program.Command("click OnBuyPremiumClicked");
+        Assert.Contains("Restore on this platform not work", Output(() => Click("btnRestore")));
+        Click("OnBuyPremiumClicked");
         Engine.Run(1f);
         Assert.True(layer.gameObject.activeSelf);
         Assert.False(Profile.isPremiumGame);
         StandInStore.ApproveNextPurchase(RemoveAds);
-        Program.Command("click OnBuyPremiumClicked");
+        Click("OnBuyPremiumClicked");
         Engine.Run(1f);
         Assert.False(layer.gameObject.activeSelf);
         Assert.True(Profile.isPremiumGame);
@@ -157,25 +144,17 @@ public class StoreTests
     [Fact]
     public void SongListShowsAnInterstitialAndARewardedVideo()
     {
-        Start();
+        Start(data);
         var rewards = new List<TypeReward>();
         Action<TypeReward> onReward = rewards.Add;
         AdsService.callbackRewardedVideo += onReward;
-        Program.Command("click ShowAds");
-        Program.Command("click ShowAds2");
+        Click("ShowAds");
+        Click("ShowAds2");
         AdsService.callbackRewardedVideo -= onReward;
-        Assert.Equal(1, Shown);
+        Assert.Equal(1, Interstitials);
         Assert.Equal(new[] { TypeReward.Ruby }, rewards);
     }
 
-    [Fact]
-    public void FirstGameFailShowsNoInterstitial()
-    {
-        ChooseSong(0);
-        Configs.DIE_INTERVAL_ADS_COUNT = 1;
-        Assert.Equal(0, Fall());
-        Assert.Equal(1, Profile.gameData.totalGamePlay);
-    }
 
     [Fact]
     public void FailsShowInterstitialsEveryThirdFailOrOncePerInterval()
@@ -190,9 +169,13 @@ public class StoreTests
     }
 
     [Fact]
-    public void PremiumPlayerSeesNoInterstitial()
+    public void FirstGameAndPremiumPlayerFailsShowNoInterstitial()
     {
-        Start();
+        ChooseSong(0);
+        Configs.DIE_INTERVAL_ADS_COUNT = 1;
+        Assert.Equal(0, Fall());
+        Assert.Equal(1, Profile.gameData.totalGamePlay);
+
         PlayerDataService.Instance.SetPremiumVersion(true);
         ChooseSong(2);
         Configs.DIE_INTERVAL_ADS_COUNT = 1;

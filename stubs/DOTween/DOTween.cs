@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, InFlash, OutQuad, OutQuart, OutSine }
+    public enum Ease { InFlash, OutQuad, OutQuart, OutSine }
 
     public enum LoopType { Restart, Yoyo }
 
@@ -18,7 +18,7 @@ namespace DG.Tweening
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
         internal Action onComplete;
-        internal bool alive = true, started, inSequence, hasTarget;
+        internal bool alive = true, started, inSequence;
         internal UnityEngine.Object target;
 
         internal abstract float Duration { get; }
@@ -31,7 +31,7 @@ namespace DG.Tweening
         {
             if (!alive)
                 return;
-            if (hasTarget && target == null)
+            if (target is object && target == null)
             {
                 alive = false;
                 return;
@@ -55,28 +55,7 @@ namespace DG.Tweening
             if (!done)
                 return;
             alive = false;
-            try
-            {
-                onComplete?.Invoke();
-            }
-            catch (Exception e)
-            {
-                // DOTween's safe mode: an error inside a callback is logged, the other tweens go on.
-                Debug.LogWarning("DOTween: an error inside a tween callback was caught: " + e);
-            }
-        }
-
-        internal virtual void DoKill(bool complete)
-        {
-            if (!alive)
-                return;
-            if (complete)
-            {
-                if (loops < 0)
-                    loops = 1;
-                Goto(delay + Duration * loops);
-            }
-            alive = false;
+            onComplete?.Invoke();
         }
     }
 
@@ -90,7 +69,6 @@ namespace DG.Tweening
         internal Tweener(UnityEngine.Object target, float duration, Func<Action<float>> begin)
         {
             this.target = target;
-            hasTarget = !ReferenceEquals(target, null);
             this.duration = duration;
             this.begin = begin;
         }
@@ -105,7 +83,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear: return x;
                 case Ease.InFlash: return x * x;
                 case Ease.OutQuart: return 1 - (1 - x) * (1 - x) * (1 - x) * (1 - x);
                 case Ease.OutSine: return MathF.Sin(x * MathF.PI / 2);
@@ -124,16 +101,9 @@ namespace DG.Tweening
 
         internal override void Render(float time)
         {
-            foreach (var (at, tween) in items.ToArray())
+            foreach (var (at, tween) in items)
                 if (time >= at)
                     tween.Goto(time - at);
-        }
-
-        internal override void DoKill(bool complete)
-        {
-            base.DoKill(complete);
-            foreach (var item in items)
-                item.tween.alive = false;
         }
 
         public Sequence Append(Tween t)
@@ -180,9 +150,9 @@ namespace DG.Tweening
         }
 
         /// <summary>-1 loops forever.</summary>
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
-            t.loops = loops == 0 ? 1 : loops;
+            t.loops = loops;
             t.loopType = loopType;
             return t;
         }
@@ -196,8 +166,13 @@ namespace DG.Tweening
         /// <summary>Tweens already play once made (autoplay), so this only hands the tween back.</summary>
         public static T Play<T>(this T t) where T : Tween => t;
 
-        /// <summary>Stops the tween for good; complete first moves it to its end and calls OnComplete. A null tween is ignored.</summary>
-        public static void Kill(this Tween t, bool complete = false) => t?.DoKill(complete);
+        /// <summary>Stops the tween for good (its nested tweens stop with it); a null tween is ignored. The game
+        /// only kills without completing.</summary>
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t != null)
+                t.alive = false;
+        }
     }
 
     public static class ShortcutExtensions
@@ -268,8 +243,7 @@ namespace DG.Tweening
             return Make(target, duration, () =>
             {
                 Color s = target.color;
-                return e => target.color = new Color(s.r + (endValue.r - s.r) * e, s.g + (endValue.g - s.g) * e,
-                    s.b + (endValue.b - s.b) * e, s.a + (endValue.a - s.a) * e);
+                return e => target.color = Color.Lerp(s, endValue, e);
             });
         }
     }

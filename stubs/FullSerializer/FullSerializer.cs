@@ -6,31 +6,27 @@ using System.Text.Json.Serialization;
 
 namespace FullSerializer
 {
-    /// <summary>Parsed JSON, or the reason the text was not JSON.</summary>
+    /// <summary>Parsed JSON, or the mark that the text was not JSON.</summary>
     public sealed class fsData
     {
         internal readonly JsonNode node;
-        internal readonly string error;
+        internal readonly bool failed;
 
-        internal fsData(JsonNode node, string error = null)
+        internal fsData(JsonNode node, bool failed = false)
         {
             this.node = node;
-            this.error = error;
+            this.failed = failed;
         }
     }
 
     public struct fsResult
     {
-        private readonly string message;
-
-        internal fsResult(string message)
+        internal fsResult(bool failed)
         {
-            this.message = message;
+            Failed = failed;
         }
 
-        public bool Failed => message != null;
-        public bool Succeeded => message == null;
-        public string FormattedMessages => message ?? string.Empty;
+        public bool Failed { get; }
     }
 
     public static class fsJsonParser
@@ -42,9 +38,9 @@ namespace FullSerializer
             {
                 return new fsData(JsonNode.Parse(input ?? string.Empty));
             }
-            catch (JsonException e)
+            catch (JsonException)
             {
-                return new fsData(null, e.Message);
+                return new fsData(null, true);
             }
         }
     }
@@ -52,8 +48,6 @@ namespace FullSerializer
     public static class fsJsonPrinter
     {
         public static string CompressedJson(fsData data) => data.node?.ToJsonString() ?? "null";
-
-        public static string PrettyJson(fsData data) => data.node?.ToJsonString(new JsonSerializerOptions { WriteIndented = true }) ?? "null";
     }
 
     public class fsSerializer
@@ -67,16 +61,16 @@ namespace FullSerializer
         /// <summary>JSON that does not fit T (or was not JSON) gives Failed and leaves instance as it was.</summary>
         public fsResult TryDeserialize<T>(fsData data, ref T instance)
         {
-            if (data.error != null)
-                return new fsResult(data.error);
+            if (data.failed)
+                return new fsResult(true);
             try
             {
                 instance = data.node.Deserialize<T>(options);
-                return new fsResult(null);
+                return new fsResult(false);
             }
             catch (Exception e) when (e is JsonException || e is NotSupportedException || e is InvalidOperationException)
             {
-                return new fsResult(e.Message);
+                return new fsResult(true);
             }
         }
 
@@ -85,12 +79,12 @@ namespace FullSerializer
             try
             {
                 data = new fsData(JsonSerializer.SerializeToNode(instance, options));
-                return new fsResult(null);
+                return new fsResult(false);
             }
             catch (Exception e) when (e is JsonException || e is NotSupportedException || e is InvalidOperationException)
             {
-                data = new fsData(null, e.Message);
-                return new fsResult(e.Message);
+                data = new fsData(null, true);
+                return new fsResult(true);
             }
         }
     }

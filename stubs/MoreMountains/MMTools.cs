@@ -1,5 +1,4 @@
 // Stand-in for the MoreMountains tools (not its maker's code): singletons, the game event manager and canvas group fading.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,25 +31,9 @@ namespace MoreMountains.Tools
     }
 
     /// <summary>Like Singleton, but the first one is kept across scene loads and a later one destroys itself.</summary>
-    public class PersistentSingleton<T> : MonoBehaviour where T : Component
+    public class PersistentSingleton<T> : Singleton<T> where T : Component
     {
-        protected static T _instance;
-
-        public static T Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = FindObjectOfType<T>();
-                    if (_instance == null)
-                        _instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                }
-                return _instance;
-            }
-        }
-
-        protected virtual void Awake()
+        protected override void Awake()
         {
             if (_instance == null)
                 _instance = this as T;
@@ -79,21 +62,14 @@ namespace MoreMountains.Tools
     /// <summary>Delivers an event to every listener of its type that started listening and has not stopped.</summary>
     public static class MMEventManager
     {
-        private static readonly Dictionary<Type, List<object>> listeners = new Dictionary<Type, List<object>>();
-
-        internal static List<object> ListenersOf<T>()
+        internal static class Listeners<T>
         {
-            if (!listeners.TryGetValue(typeof(T), out List<object> list))
-                listeners[typeof(T)] = list = new List<object>();
-            return list;
+            internal static readonly List<MMEventListener<T>> all = new List<MMEventListener<T>>();
         }
 
         public static void TriggerEvent<T>(T evt)
         {
-            List<object> list = ListenersOf<T>();
-            // A destroyed object no longer hears anything.
-            list.RemoveAll(l => l is UnityEngine.Object o && o == null);
-            foreach (MMEventListener<T> listener in list.ToArray())
+            foreach (MMEventListener<T> listener in Listeners<T>.all.ToArray())
                 listener.OnMMEvent(evt);
         }
     }
@@ -102,14 +78,12 @@ namespace MoreMountains.Tools
     {
         public static void MMEventStartListening<T>(this MMEventListener<T> caller)
         {
-            List<object> list = MMEventManager.ListenersOf<T>();
-            if (!list.Contains(caller))
-                list.Add(caller);
+            MMEventManager.Listeners<T>.all.Add(caller);
         }
 
         public static void MMEventStopListening<T>(this MMEventListener<T> caller)
         {
-            MMEventManager.ListenersOf<T>().Remove(caller);
+            MMEventManager.Listeners<T>.all.Remove(caller);
         }
     }
 

@@ -8,15 +8,11 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable, Subscription }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum PurchaseFailureReason { PaymentDeclined, DuplicateTransaction }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
     public interface IStoreListener
     {
@@ -69,10 +65,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            if (!products.Exists(p => p.id == id))
-            {
-                products.Add(new ProductDefinition(id, type));
-            }
+            products.Add(new ProductDefinition(id, type));
             return this;
         }
 
@@ -90,13 +83,12 @@ namespace UnityEngine.Purchasing
         public ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            storeSpecificId = id;
             this.type = type;
         }
 
-        public string id { get; private set; }
-        public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
+        public string id { get; }
+        public string storeSpecificId => id;
+        public ProductType type { get; }
     }
 
     public class ProductMetadata
@@ -108,9 +100,9 @@ namespace UnityEngine.Purchasing
             isoCurrencyCode = currencyCode;
         }
 
-        public decimal localizedPrice { get; private set; }
-        public string localizedPriceString { get; private set; }
-        public string isoCurrencyCode { get; private set; }
+        public decimal localizedPrice { get; }
+        public string localizedPriceString { get; }
+        public string isoCurrencyCode { get; }
     }
 
     public class Product
@@ -119,12 +111,12 @@ namespace UnityEngine.Purchasing
         {
             this.definition = definition;
             metadata = new ProductMetadata(0.99m, "$0.99", "USD");
-            availableToPurchase = true;
         }
 
-        public ProductDefinition definition { get; private set; }
-        public ProductMetadata metadata { get; private set; }
-        public bool availableToPurchase { get; private set; }
+        public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; }
+        /// <summary>Every product of the catalogue is on sale.</summary>
+        public bool availableToPurchase { get { return true; } }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
         public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
@@ -132,22 +124,17 @@ namespace UnityEngine.Purchasing
 
     public class ProductCollection
     {
-        readonly List<Product> all = new List<Product>();
+        internal readonly List<Product> all;
 
         internal ProductCollection(List<ProductDefinition> definitions)
         {
-            foreach (ProductDefinition definition in definitions)
-            {
-                all.Add(new Product(definition));
-            }
+            all = definitions.ConvertAll(d => new Product(d));
         }
 
         public Product WithID(string id)
         {
             return all.Find(p => p.definition.id == id);
         }
-
-        internal List<Product> List { get { return all; } }
     }
 
     public class PurchaseEventArgs
@@ -157,7 +144,7 @@ namespace UnityEngine.Purchasing
             this.purchasedProduct = purchasedProduct;
         }
 
-        public Product purchasedProduct { get; private set; }
+        public Product purchasedProduct { get; }
     }
 
     public static class UnityPurchasing
@@ -165,15 +152,14 @@ namespace UnityEngine.Purchasing
         /// <summary>Answers the listener on a later frame with the builder's products.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            var definitions = new List<ProductDefinition>(builder.products);
             StandInStore.Current.Later(() =>
             {
-                if (definitions.Count == 0)
+                if (builder.products.Count == 0)
                 {
                     listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
                     return;
                 }
-                var controller = new StandInStoreController(listener, new ProductCollection(definitions));
+                var controller = new StandInStoreController(listener, new ProductCollection(builder.products));
                 listener.OnInitialized(controller, controller);
             });
         }
@@ -189,17 +175,13 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        public ProductCollection products { get; private set; }
+        public ProductCollection products { get; }
 
         public void InitiatePurchase(Product product)
         {
             StandInStore store = StandInStore.Current;
             PurchaseFailureReason reason = PurchaseFailureReason.PaymentDeclined;
-            if (products.WithID(product.definition.id) != product || !product.availableToPurchase)
-            {
-                reason = PurchaseFailureReason.ProductUnavailable;
-            }
-            else if (product.hasReceipt && product.definition.type != ProductType.Consumable)
+            if (product.hasReceipt && product.definition.type != ProductType.Consumable)
             {
                 reason = PurchaseFailureReason.DuplicateTransaction;
             }
@@ -226,7 +208,7 @@ namespace UnityEngine.Purchasing
         {
             StandInStore.Current.Later(() =>
             {
-                foreach (Product product in products.List)
+                foreach (Product product in products.all)
                 {
                     if (product.hasReceipt && product.definition.type != ProductType.Consumable)
                     {
@@ -298,7 +280,7 @@ namespace UnityEngine.Purchasing
         internal static GooglePlayReceipt FindIssued(string receipt)
         {
             GooglePlayReceipt google;
-            return receipt != null && current != null && current.issued.TryGetValue(receipt, out google) ? google : null;
+            return current != null && current.issued.TryGetValue(receipt, out google) ? google : null;
         }
     }
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine.Purchasing.Security
 {
-    public enum GooglePurchaseState { Purchased, Cancelled, Refunded }
+    public enum GooglePurchaseState { Purchased }
 
     public class IAPSecurityException : Exception
     {
@@ -13,8 +13,6 @@ namespace UnityEngine.Purchasing.Security
     public interface IPurchaseReceipt
     {
         string productID { get; }
-        DateTime purchaseDate { get; }
-        string transactionID { get; }
     }
 
     public class GooglePlayReceipt : IPurchaseReceipt
@@ -26,15 +24,15 @@ namespace UnityEngine.Purchasing.Security
             this.transactionID = transactionID;
             this.purchaseDate = purchaseDate;
             this.packageName = packageName;
-            purchaseState = GooglePurchaseState.Purchased;
         }
 
-        public string productID { get; private set; }
-        public string purchaseToken { get; private set; }
-        public string transactionID { get; private set; }
-        public DateTime purchaseDate { get; private set; }
-        public GooglePurchaseState purchaseState { get; private set; }
-        internal string packageName { get; private set; }
+        public string productID { get; }
+        public string purchaseToken { get; }
+        public string transactionID { get; }
+        public DateTime purchaseDate { get; }
+        /// <summary>The stand-in store issues receipts only for paid purchases.</summary>
+        public GooglePurchaseState purchaseState { get { return GooglePurchaseState.Purchased; } }
+        internal string packageName { get; }
     }
 
     public class CrossPlatformValidator

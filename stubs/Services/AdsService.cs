@@ -1,11 +1,13 @@
 // Stand-in for the game's ad service (not its maker's code): logs the interstitials it may show, counts them, and plays rewarded videos to their end.
 using System.Collections;
+using MoreMountains.Tools;
 using UnityEngine;
 
 public enum TypeReward { Ruby }
 
-public class AdsService : StandInService<AdsService>
+public class AdsService : PersistentSingleton<AdsService>
 {
+    public static AdsService instance => Instance;
     public static System.Action<TypeReward> callbackRewardedVideo;
     public bool isCanShowAds = true;
 
@@ -38,9 +40,6 @@ public class AdsService : StandInService<AdsService>
     IEnumerator FinishVideo(TypeReward type)
     {
         yield return null;
-        if (callbackRewardedVideo != null)
-        {
-            callbackRewardedVideo(type);
-        }
+        callbackRewardedVideo?.Invoke(type);
     }
 }

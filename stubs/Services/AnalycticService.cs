@@ -1,10 +1,11 @@
 // Stand-in for the game's analytics service (not its maker's code): prints each event with its parameters.
 using System.Collections.Generic;
+using MoreMountains.Tools;
 using UnityEngine;
 
 public enum ANALYTIC_MODULE { ALL }
 
-public class AnalycticService : StandInService<AnalycticService>
+public class AnalycticService : PersistentSingleton<AnalycticService>
 {
     public bool IsAppFlyerInit;
 

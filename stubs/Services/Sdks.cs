@@ -1,49 +1,11 @@
-// Stand-in for the game's SDK plug-ins (not their makers' code): service objects kept across scene loads; Firebase, local push, Facebook, cross-promotion, AppsFlyer and Tapstream log what they would do; Android permissions answer from a set of grants.
-using System.Collections.Generic;
+// Stand-in for the game's SDK plug-ins (not their makers' code): service objects kept across scene loads; Firebase, local push, Facebook, cross-promotion, AppsFlyer and Tapstream log what they would do; Android permissions answer from the device, which grants none.
+using MoreMountains.Tools;
 using UnityEngine;
 
-/// <summary>
-/// A service object as SingletonMono finds it: the one in the scene, else a new GameObject; the
-/// first lives across scene loads and a later one destroys itself when it wakes.
-/// </summary>
-public class StandInService<T> : MonoBehaviour where T : StandInService<T>
-{
-    static T current;
+// The service objects are found or made, and kept across scene loads, as SingletonMono does it; the
+// MoreMountains stand-in's PersistentSingleton does exactly that (stubs cannot see src's SingletonMono).
 
-    public static T Instance
-    {
-        get
-        {
-            if (current == null)
-            {
-                current = FindObjectOfType<T>();
-                if (current == null)
-                {
-                    current = new GameObject(typeof(T).Name).AddComponent<T>();
-                }
-            }
-            return current;
-        }
-    }
-
-    public static T instance { get { return Instance; } }
-
-    protected virtual void Awake()
-    {
-        if (current == null)
-        {
-            current = (T)this;
-        }
-        if (current != this)
-        {
-            Destroy(gameObject);
-            return;
-        }
-        DontDestroyOnLoad(gameObject);
-    }
-}
-
-public class FirebaseManager : StandInService<FirebaseManager>
+public class FirebaseManager : PersistentSingleton<FirebaseManager>
 {
     public void Init()
     {
@@ -51,7 +13,7 @@ public class FirebaseManager : StandInService<FirebaseManager>
     }
 }
 
-public class LocalPushManager : StandInService<LocalPushManager>
+public class LocalPushManager : PersistentSingleton<LocalPushManager>
 {
     public void Initial()
     {
@@ -71,7 +33,7 @@ public class FacebookManager
 
 namespace Evvezo.CrossPromotion
 {
-    public class InHouseCrossPromotion : StandInService<InHouseCrossPromotion>
+    public class InHouseCrossPromotion : PersistentSingleton<InHouseCrossPromotion>
     {
         public void ShowCrossAds()
         {
@@ -113,35 +75,11 @@ public static class Tapstream
     }
 }
 
-/// <summary>The device's permissions: none granted until a test calls Grant; Engine.Reset revokes them.</summary>
 public static class AndroidPermissionsManager
 {
-    static readonly HashSet<string> granted = new HashSet<string>();
-    static GameObject device;
-
-    static HashSet<string> Granted
-    {
-        get
-        {
-            if (device == null)
-            {
-                granted.Clear();
-                device = new GameObject("AndroidPermissions");
-                device.hideFlags = HideFlags.HideAndDontSave;
-                Object.DontDestroyOnLoad(device);
-            }
-            return granted;
-        }
-    }
-
+    /// <summary>Nothing grants a permission on this device: the game never asks it for one (its own layer only keeps the player's answer).</summary>
     public static bool IsPermissionGranted(string permission)
     {
-        return Granted.Contains(permission);
-    }
-
-    /// <summary>Test hook: the user grants this permission.</summary>
-    public static void Grant(string permission)
-    {
-        Granted.Add(permission);
+        return false;
     }
 }

@@ -21,7 +21,7 @@ namespace Spine
 
         public void SetSkin(string skinName)
         {
-            Skin = skinName == null ? null : new Skin(skinName);
+            Skin = new Skin(skinName);
         }
 
         /// <summary>Puts the slots back to their setup attachments; there is nothing to draw here.</summary>
@@ -55,16 +55,6 @@ namespace Spine
             return tracks[trackIndex] = new TrackEntry { Animation = new Animation(animationName), Loop = loop };
         }
 
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            return tracks.TryGetValue(trackIndex, out TrackEntry entry) ? entry : null;
-        }
-
-        internal void ClearTrack(int trackIndex)
-        {
-            tracks.Remove(trackIndex);
-        }
-
         /// <summary>Poses the skeleton from the current animations; there is nothing to pose here.</summary>
         public void Apply(Skeleton skeleton)
         {
@@ -83,39 +73,19 @@ namespace Spine.Unity
     /// <summary>A skeleton and its animation state, made on first use (runtime state: a clone makes its own).</summary>
     public class SkeletonAnimation : MonoBehaviour
     {
-        [SerializeField]
-        private string _animationName;
         public bool loop;
         private Skeleton _skeleton;
         private Spine.AnimationState _state;
 
-        private void Initialize()
-        {
-            if (_skeleton != null)
-                return;
-            _skeleton = new Skeleton();
-            _state = new Spine.AnimationState();
-            if (!string.IsNullOrEmpty(_animationName))
-                _state.SetAnimation(0, _animationName, loop);
-        }
-
-        public Skeleton Skeleton { get { Initialize(); return _skeleton; } }
+        public Skeleton Skeleton => _skeleton ?? (_skeleton = new Skeleton());
         public Skeleton skeleton => Skeleton;
-        public Spine.AnimationState AnimationState { get { Initialize(); return _state; } }
+        public Spine.AnimationState AnimationState => _state ?? (_state = new Spine.AnimationState());
         public Spine.AnimationState state => AnimationState;
 
-        /// <summary>The animation on track 0; setting it plays it there with the current loop value.</summary>
+        /// <summary>Setting it plays that animation on track 0 with the current loop value.</summary>
         public string AnimationName
         {
-            get { return AnimationState.GetCurrent(0)?.Animation.Name; }
-            set
-            {
-                _animationName = value;
-                if (string.IsNullOrEmpty(value))
-                    AnimationState.ClearTrack(0);
-                else
-                    AnimationState.SetAnimation(0, value, loop);
-            }
+            set { AnimationState.SetAnimation(0, value, loop); }
         }
     }
 

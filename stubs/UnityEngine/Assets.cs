@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
     public enum RuntimePlatform { Android = 11, IPhonePlayer = 8 }
 
@@ -63,24 +63,23 @@ namespace UnityEngine
     {
         public static Object Load(string path) => Load<Object>(path);
 
-        /// <summary>What the host registered under the name, else Assets/Resources/name.* as a TextAsset.</summary>
+        /// <summary>What the host registered under the name, else Assets/Resources/name.* as a TextAsset (T is TextAsset or Object).</summary>
         public static T Load<T>(string path) where T : Object
         {
             path = path.Replace('\\', '/');
             if (Engine.resources.TryGetValue(path, out Object asset) && asset is T found)
                 return found;
-            if (!typeof(T).IsAssignableFrom(typeof(TextAsset)))
-                return null;
             string full = Path.Combine(Engine.AssetsPath, "Resources", path), dir = Path.GetDirectoryName(full);
             if (!Directory.Exists(dir))
                 return null;
             foreach (string file in Directory.GetFiles(dir))
-                if (Path.GetFileNameWithoutExtension(file) == Path.GetFileName(full) && !file.EndsWith(".meta"))
+                if (Path.GetFileNameWithoutExtension(file) == Path.GetFileName(full))
                     return (T)(Object)new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(full) };
             return null;
         }
 
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
+        /// <summary>Nothing here is ever unloaded.</summary>
+        public static void UnloadUnusedAssets() { }
     }
 
     public class TextAsset : Object
@@ -97,7 +96,7 @@ namespace UnityEngine
     /// at the earliest on the frame after the one that made it. While the load is in flight, the first look at
     /// isDone in a frame waits up to that frame's length of real time for it, so that game time does not outrun
     /// the load (frames take real time on a device).</summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : IDisposable
     {
         private static readonly HttpClient http = new HttpClient();
         private readonly Task loading;
@@ -134,7 +133,6 @@ namespace UnityEngine
         public string error { get; private set; }
         public byte[] bytes => data;
         public string text => TextAsset.Decode(data);
-        public override bool keepWaiting => !isDone;
 
         private async Task Load()
         {
@@ -205,7 +203,7 @@ namespace UnityEngine
         public float length { get; internal set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0 };
+            new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
     /// <summary>Plays nothing; its time moves with game time times pitch while it plays, and it stops at the
@@ -218,8 +216,8 @@ namespace UnityEngine
         public float volume { get; set; } = 1;
         public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public float dopplerLevel { get; set; } = 1;
-        public float minDistance { get; set; } = 1;
+        public float dopplerLevel { get; set; }
+        public float minDistance { get; set; }
         public float time { get; set; }
         public bool isPlaying => playing;
 
@@ -264,19 +262,11 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        public int width { get; }
-        public int height { get; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Sprite : Object
     {
-        internal Texture2D texture;
         internal Rect rect;
         internal Vector2 pivotNormalized;
         internal float pixelsPerUnit;
@@ -293,7 +283,7 @@ namespace UnityEngine
 
         /// <summary>pivot is normalized: (0.5, 0.5) is the middle.</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite { texture = texture, rect = rect, pivotNormalized = pivot, pixelsPerUnit = pixelsPerUnit };
+            new Sprite { rect = rect, pivotNormalized = pivot, pixelsPerUnit = pixelsPerUnit };
     }
 
     public class Shader : Object
@@ -303,13 +293,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-            name = shader?.name ?? "";
-        }
-
-        public Shader shader { get; set; }
+        public Material(Shader shader) { }
     }
 
     /// <summary>Animates nothing; it keeps its speed.</summary>
@@ -322,11 +306,11 @@ namespace UnityEngine
         }
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { SolidColor = 2 }
 
     public class Camera : Behaviour
     {
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public CameraClearFlags clearFlags { get; set; }
         public Color backgroundColor { get; set; }
     }
 }

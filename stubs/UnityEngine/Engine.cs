@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -21,7 +20,7 @@ namespace UnityEngine
         internal static AsyncOperation pendingLoad;
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static readonly List<Coroutine> routines = new List<Coroutine>();
-        private static readonly List<Object> toDestroy = new List<Object>();
+        private static readonly List<GameObject> toDestroy = new List<GameObject>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         private static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
         internal static int frame;
@@ -58,7 +57,6 @@ namespace UnityEngine
             keys.Clear();
             touching.Clear();
             pendingLoad = null;
-            building = inFixed = false;
             PlayerPrefs.cache = null;
             time = fixedTime = levelStart = 0;
             dt = smoothDt = 0;
@@ -77,20 +75,12 @@ namespace UnityEngine
             resources[name] = asset;
         }
 
-        /// <summary>Turns root and its children into a prefab asset: outside every scene, no life cycle.</summary>
+        /// <summary>Turns a root object and its children into a prefab asset: outside every scene, no life cycle.</summary>
         public static void MakeAsset(GameObject root)
         {
-            root.transform.parentT?.children.Remove(root.transform);
-            root.transform.parentT = null;
-            MarkAsset(root);
-        }
-
-        private static void MarkAsset(GameObject g)
-        {
-            g.asset = true;
-            StopCoroutines(c => c.owner.go == g);
-            foreach (Transform child in g.transform.children)
-                MarkAsset(child.go);
+            root.asset = true;
+            foreach (Transform child in root.transform.children)
+                MakeAsset(child.go);
         }
 
         public static void PressKey(KeyCode key) => keys.Add(key);
@@ -136,16 +126,16 @@ namespace UnityEngine
             foreach (Coroutine c in routines.ToArray())
                 if (!c.done && c.owner.dead)
                     c.done = true;
-                else if (!c.done && c.frame < frame && c.Ready)
+                else if (!c.done && c.frame < frame && time >= c.until)
                     Advance(c);
             routines.RemoveAll(c => c.done);
             Broadcast("LateUpdate");
             while (toDestroy.Count > 0)
             {
-                Object[] list = toDestroy.ToArray();
+                GameObject[] list = toDestroy.ToArray();
                 toDestroy.Clear();
-                foreach (Object o in list)
-                    DestroyNow(o);
+                foreach (GameObject g in list)
+                    DestroyNow(g);
             }
             keys.Clear();
             objects.RemoveAll(g => g.dead);
@@ -160,7 +150,7 @@ namespace UnityEngine
             foreach (GameObject g in objects.ToArray())
                 if (g.Live)
                     foreach (Component c in g.components)
-                        if (c is Behaviour b && b.enabled && b.awoken && b.started == started && !b.dead && (started || !Doomed(b)))
+                        if (c is Behaviour b && b.enabled && b.awoken && b.started == started && (started || !Doomed(b)))
                             list.Add(b);
             return list;
         }
@@ -168,7 +158,7 @@ namespace UnityEngine
         private static void Broadcast(string message)
         {
             foreach (Behaviour b in Running(true))
-                if (!b.dead && b.enabled && b.go.Live)
+                if (b.enabled && b.go.Live)
                     Send(b, message);
         }
 
@@ -176,7 +166,7 @@ namespace UnityEngine
         {
             b.awoken = true;
             Send(b, "Awake");
-            if (b.enabled && b.go.Live && !b.dead)
+            if (b.enabled && b.go.Live)
                 Send(b, "OnEnable");
         }
 
@@ -192,7 +182,7 @@ namespace UnityEngine
         {
             foreach (Component c in g.components.ToArray())
             {
-                if (!(c is Behaviour b) || b.dead || on && !g.activeInHierarchy)
+                if (!(c is Behaviour b) || on && !g.activeInHierarchy)
                     continue;
                 if (on && !b.awoken)
                 {
@@ -238,47 +228,29 @@ namespace UnityEngine
 
         // ---- destroying ----
 
-        internal static void Destroy(Object o)
+        internal static void Destroy(GameObject g)
         {
-            if (!(o is null) && !o.dead && !toDestroy.Contains(o))
-                toDestroy.Add(o);
+            if (!(g is null) && !g.dead && !toDestroy.Contains(g))
+                toDestroy.Add(g);
         }
 
-        /// <summary>Marked for destruction this frame (itself, its object or a parent): it gets no Start.</summary>
+        /// <summary>Its object or a parent is marked for destruction this frame: it gets no Start.</summary>
         private static bool Doomed(Component c)
         {
-            if (toDestroy.Contains(c))
-                return true;
             for (Transform t = c.transform; t != null; t = t.parentT)
                 if (toDestroy.Contains(t.go))
                     return true;
             return false;
         }
 
-        internal static void DestroyNow(Object o)
+        internal static void DestroyNow(GameObject g)
         {
-            if (o.dead)
+            if (g.dead)
                 return;
-            if (o is GameObject g)
-            {
-                if (g.Live)
-                    Walk(g, false);
-                Kill(g);
-                g.transform.parentT?.children.Remove(g.transform);
-            }
-            else if (o is Component c && !(c is Transform))
-            {
-                if (c is Behaviour b && b.awoken)
-                {
-                    if (b.enabled && c.go.Live)
-                        Send(b, "OnDisable");
-                    Send(b, "OnDestroy");
-                }
-                c.go.components.Remove(c);
-                c.dead = true;
-            }
-            else if (!(o is Component))
-                o.dead = true;
+            if (g.Live)
+                Walk(g, false);
+            Kill(g);
+            g.transform.parentT?.children.Remove(g.transform);
         }
 
         private static void Kill(GameObject g)
@@ -298,7 +270,7 @@ namespace UnityEngine
         private static void DoLoad(string name)
         {
             foreach (GameObject g in objects.ToArray())
-                if (!g.dead && !g.asset && g.transform.parentT == null && !g.keep && (g.hideFlags & HideFlags.DontSave) != HideFlags.DontSave)
+                if (!g.dead && !g.asset && g.transform.parentT == null && !g.keep)
                     DestroyNow(g);
             objects.RemoveAll(g => g.dead);
             levelStart = time;
@@ -315,19 +287,12 @@ namespace UnityEngine
             for (int i = 0; i < objects.Count; i++)
                 if (objects[i].Live)
                     foreach (Component c in objects[i].components.ToArray())
-                        if (c is Behaviour b && !b.awoken && !b.dead && objects[i].Live)
+                        if (c is Behaviour b && !b.awoken && objects[i].Live)
                             Wake(b);
         }
 
-        internal static AsyncOperation LoadAsync(string name)
-        {
-            if (!scenes.ContainsKey(name))
-            {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded: it was not registered");
-                return null;
-            }
-            return pendingLoad = new AsyncOperation { scene = name, frame = frame, allowSceneActivation = true };
-        }
+        internal static AsyncOperation LoadAsync(string name) =>
+            pendingLoad = new AsyncOperation { scene = name, frame = frame, allowSceneActivation = true };
 
         // ---- coroutines ----
 
@@ -351,25 +316,15 @@ namespace UnityEngine
                     c.done = true;
         }
 
-        /// <summary>Runs the routine to its next yield and notes what it waits for.</summary>
+        /// <summary>Runs the routine to its next yield: WaitForSeconds waits game time, anything else a frame.</summary>
         private static void Advance(Coroutine c)
         {
-            c.wait = null;
-            c.until = 0;
             c.frame = frame;
             try
             {
-                while (c.routine.MoveNext())
+                if (c.routine.MoveNext())
                 {
-                    object y = c.routine.Current;
-                    if (y is IEnumerator nested)
-                        y = StartCoroutine(c.owner, nested, null);
-                    if (y is Coroutine child && child.done)
-                        continue;
-                    if (y is WaitForSeconds w)
-                        c.until = time + w.seconds - 1e-5;
-                    else
-                        c.wait = y;
+                    c.until = c.routine.Current is WaitForSeconds w ? time + w.seconds - 1e-5 : 0;
                     return;
                 }
             }
@@ -388,13 +343,7 @@ namespace UnityEngine
         /// into the copied hierarchy point at the copies.</summary>
         internal static T Clone<T>(T original, Transform parent, bool stays, bool posed, Vector3 pos, Quaternion rot) where T : Object
         {
-            GameObject src = original as GameObject ?? (original as Component)?.go;
-            if (src == null)
-            {
-                Object copy = original.ShallowCopy();
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
+            GameObject src = original as GameObject ?? ((Component)(Object)original).go;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CopyTree(src, map);
             foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
@@ -412,9 +361,7 @@ namespace UnityEngine
 
         private static GameObject CopyTree(GameObject s, Dictionary<object, object> map)
         {
-            var g = new GameObject(s.name) { tag = s.tag, layer = s.layer, hideFlags = s.hideFlags, active = s.active };
-            if (s.transform is RectTransform)
-                g.UseTransform(new RectTransform());
+            var g = new GameObject(s.name, s.transform.GetType()) { tag = s.tag, layer = s.layer, active = s.active };
             map[s] = g;
             foreach (Component c in s.components)
             {
@@ -483,20 +430,9 @@ namespace UnityEngine
                     copy.Add(Element(e, map));
                 return copy;
             }
-            if (!IsEngineType(t) && !(t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace?.StartsWith("System") != true))
+            if (!IsEngineType(t))
                 return Skip;
-            if (map.TryGetValue(v, out object done))
-                return done;
-            object plain;
-            try
-            {
-                plain = Activator.CreateInstance(t, true);
-            }
-            catch (MissingMethodException)
-            {
-                plain = RuntimeHelpers.GetUninitializedObject(t);
-            }
-            map[v] = plain;
+            object plain = Activator.CreateInstance(t, true);
             CopyFields(v, plain, map);
             return plain;
         }
@@ -515,13 +451,13 @@ namespace UnityEngine
             foreach (GameObject g in objects)
                 if (g.Live)
                     foreach (Component c in g.components)
-                        if (c is Collider2D col && col.enabled && !col.dead)
+                        if (c is Collider2D col && col.enabled)
                             list.Add(col);
             return list;
         }
 
-        /// <summary>Gravity, then bodies move by their velocity; a body's collider that starts to overlap a trigger (or, as a
-        /// trigger, another collider) sends OnTriggerEnter2D to both sides.</summary>
+        /// <summary>Gravity, then bodies move by their velocity; a body's circle collider that starts to overlap a trigger
+        /// sends OnTriggerEnter2D to the body's object.</summary>
         private static void PhysicsStep()
         {
             foreach (GameObject g in objects.ToArray())
@@ -534,27 +470,19 @@ namespace UnityEngine
             var now = new HashSet<(Collider2D, Collider2D)>();
             var enters = new List<(Collider2D a, Collider2D b)>();
             foreach (Collider2D a in all)
-            {
-                Rigidbody2D body = a.attachedRigidbody;
-                if (body == null)
-                    continue;
-                foreach (Collider2D b in all)
-                    if ((a.isTrigger || b.isTrigger) && b.attachedRigidbody != body && Collider2D.Overlap(a, b) && now.Add((a, b)) && !touching.Contains((a, b)))
-                        enters.Add((a, b));
-            }
+                if (a is CircleCollider2D circle && a.GetComponent<Rigidbody2D>() != null)
+                    foreach (Collider2D b in all)
+                        if (b.isTrigger && b.go != a.go && b.HitsCircle(circle.bounds.center, circle.bounds.extents.x) && now.Add((a, b)) && !touching.Contains((a, b)))
+                            enters.Add((a, b));
             touching = now;
             foreach (var (a, b) in enters)
-            {
-                SendToObject(a.attachedRigidbody.gameObject, "OnTriggerEnter2D", b);
-                if (b.attachedRigidbody == null)
-                    SendToObject(b.gameObject, "OnTriggerEnter2D", a);
-            }
+                SendToObject(a.gameObject, "OnTriggerEnter2D", b);
         }
 
         private static void SendToObject(GameObject g, string message, object arg)
         {
             foreach (Component c in g.components.ToArray())
-                if (c is Behaviour b && b.awoken && !b.dead)
+                if (c is Behaviour b && b.awoken)
                     Send(b, message, arg);
         }
 
@@ -572,13 +500,12 @@ namespace UnityEngine
     {
         /// <summary>Game time; inside FixedUpdate the fixed-step time.</summary>
         public static float time => (float)(Engine.inFixed ? Engine.fixedTime : Engine.time);
-        public static float deltaTime => Engine.inFixed ? Engine.fixedDt : Engine.dt;
+        public static float deltaTime => Engine.dt;
         public static float smoothDeltaTime => Engine.smoothDt;
         public static float timeSinceLevelLoad => (float)(Engine.time - Engine.levelStart);
-        public static float fixedDeltaTime => Engine.fixedDt;
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -586,40 +513,23 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => Engine.keys.Contains(key);
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    /// <summary>A coroutine yielding it waits while keepWaiting is true.</summary>
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal string name;
-        internal object wait;
         internal double until;
         internal int frame;
         internal bool done;
-
-        internal bool Ready => wait switch
-        {
-            Coroutine child => child.done,
-            CustomYieldInstruction custom => !custom.keepWaiting,
-            AsyncOperation op => op.isDone,
-            _ => Engine.time >= until,
-        };
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal string scene;
         internal int frame;
@@ -627,7 +537,6 @@ namespace UnityEngine
         /// <summary>The scene activates on a later frame once this is true.</summary>
         public bool allowSceneActivation { get; set; }
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f;
     }
 }
 

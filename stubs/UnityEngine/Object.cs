@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     /// <summary>Base of everything the engine owns. A destroyed object compares equal to null.</summary>
     public class Object
@@ -17,13 +17,10 @@ namespace UnityEngine
         public HideFlags hideFlags { get; set; }
 
         private static bool IsNull(Object o) => o is null || o.dead;
-        public static implicit operator bool(Object o) => !IsNull(o);
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name + " (" + GetType().FullName + ")";
-        internal Object ShallowCopy() => (Object)MemberwiseClone();
 
         public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, false, false, default, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, parent, false, false, default, default);
@@ -31,15 +28,10 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Clone(original, null, true, true, position, rotation);
 
         /// <summary>Destroys at the end of the frame (children too).</summary>
-        public static void Destroy(Object obj) => Engine.Destroy(obj);
+        public static void Destroy(Object obj) => Engine.Destroy((GameObject)obj);
 
         /// <summary>Keeps the root of the object's hierarchy across scene loads.</summary>
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject g = target as GameObject ?? (target as Component)?.gameObject;
-            if (g != null)
-                g.transform.Root.gameObject.keep = true;
-        }
+        public static void DontDestroyOnLoad(Object target) => ((GameObject)target).transform.Root.go.keep = true;
 
         public static T FindObjectOfType<T>() where T : Object
         {
@@ -52,15 +44,10 @@ namespace UnityEngine
         {
             var found = new List<T>();
             foreach (GameObject g in Engine.objects)
-            {
-                if (!g.Live)
-                    continue;
-                if (g is T t)
-                    found.Add(t);
-                foreach (Component c in g.components)
-                    if (c is T ct && !c.dead)
-                        found.Add(ct);
-            }
+                if (g.Live)
+                    foreach (Component c in g.components)
+                        if (c is T t)
+                            found.Add(t);
             return found.ToArray();
         }
     }
@@ -70,16 +57,20 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true, asset, keep;
 
-        public GameObject(string name = "New Game Object", params Type[] components)
+        /// <summary>A RectTransform among the types replaces the Transform.</summary>
+        public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            UseTransform(new Transform());
+            transform = Array.IndexOf(components, typeof(RectTransform)) < 0 ? new Transform() : new RectTransform();
+            transform.go = this;
+            this.components.Add(transform);
             Engine.objects.Add(this);
             foreach (Type type in components)
-                AddComponent(type);
+                if (!typeof(Transform).IsAssignableFrom(type))
+                    AddComponent(type);
         }
 
-        public Transform transform { get; private set; }
+        public Transform transform { get; }
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
@@ -104,14 +95,6 @@ namespace UnityEngine
             return default;
         }
 
-        internal Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c))
-                    return c;
-            return null;
-        }
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         /// <summary>Adds what RequireComponent asks for first; on an active object Awake and OnEnable run at once
@@ -120,14 +103,8 @@ namespace UnityEngine
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in r.types)
-                    if (GetComponent(t) == null)
+                    if (!components.Exists(t.IsInstanceOfType))
                         AddComponent(t);
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                if (type == typeof(RectTransform) && !(transform is RectTransform))
-                    UseTransform(new RectTransform());
-                return transform;
-            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -135,30 +112,6 @@ namespace UnityEngine
             if (c is Behaviour b && !asset && !Engine.building && activeInHierarchy)
                 Engine.Wake(b);
             return c;
-        }
-
-        /// <summary>Puts t in the place of the current Transform (same local values, parent and children).</summary>
-        internal void UseTransform(Transform t)
-        {
-            Transform old = transform;
-            t.go = this;
-            transform = t;
-            if (old == null)
-            {
-                components.Insert(0, t);
-                return;
-            }
-            t.localPosition = old.localPosition;
-            t.localRotation = old.localRotation;
-            t.localScale = old.localScale;
-            t.parentT = old.parentT;
-            if (t.parentT != null)
-                t.parentT.children[t.parentT.children.IndexOf(old)] = t;
-            t.children = old.children;
-            foreach (Transform child in t.children)
-                child.parentT = t;
-            components[0] = t;
-            old.dead = true;
         }
     }
 
@@ -168,7 +121,7 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
         public Transform transform => go.transform;
-        public string tag { get => go.tag; set => go.tag = value; }
+        public string tag => go.tag;
         public override string name { get => go.name; set => go.name = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
         internal virtual void OnAdded() { }
@@ -176,24 +129,11 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool isEnabled = true;
         [NonSerialized] internal bool awoken, started;
 
-        /// <summary>A disabled component gets no Start or updates; switching calls OnEnable or OnDisable.</summary>
-        public bool enabled
-        {
-            get => isEnabled;
-            set
-            {
-                if (isEnabled == value)
-                    return;
-                isEnabled = value;
-                if (awoken && go.Live)
-                    Engine.Send(this, value ? "OnEnable" : "OnDisable");
-            }
-        }
-
-        public bool isActiveAndEnabled => isEnabled && go.activeInHierarchy;
+        /// <summary>A disabled component gets no Start or updates.</summary>
+        public bool enabled { get; set; } = true;
+        public bool isActiveAndEnabled => enabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -201,10 +141,10 @@ namespace UnityEngine
         /// <summary>Runs the routine up to its first yield now, then once a frame after Update.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 
-        public Coroutine StartCoroutine(string methodName, object value = null)
+        public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = Engine.FindMethod(GetType(), methodName);
-            var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
+            var routine = (IEnumerator)m.Invoke(this, new[] { value });
             return Engine.StartCoroutine(this, routine, methodName);
         }
 
@@ -238,36 +178,31 @@ namespace UnityEngine
         /// <summary>Setting it keeps the world position, rotation and scale.</summary>
         public Transform parent { get => parentT; set => SetParent(value, true); }
 
-        public void SetParent(Transform p) => SetParent(p, true);
-
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == parentT)
                 return;
-            bool was = go.activeInHierarchy, kept = Root.go.keep;
+            bool was = go.activeInHierarchy;
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             parentT?.children.Remove(this);
             parentT = p;
-            p?.children.Add(this);
-            if (p == null)
-                go.keep |= kept;
+            p.children.Add(this);
             if (worldPositionStays)
             {
                 position = pos;
                 rotation = rot;
-                localScale = p == null ? scale : Divide(scale, p.lossyScale);
+                localScale = Divide(scale, p.lossyScale);
             }
             Engine.ActiveChanged(go, was);
         }
 
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         /// <summary>Rotates in local space: Z, then X, then Y degrees.</summary>
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
+        public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
+        public void Rotate(float xAngle, float yAngle, float zAngle) => localRotation *= Quaternion.Euler(xAngle, yAngle, zAngle);
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -285,12 +220,11 @@ namespace UnityEngine
             new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
     }
 
-    /// <summary>A Transform with a size. Anchors are not modelled: the anchor point is the parent's pivot, so
-    /// anchoredPosition is localPosition's x and y and sizeDelta is the size.</summary>
+    /// <summary>A Transform with a size. Anchors are not modelled and the pivot is the middle: anchoredPosition is
+    /// localPosition's x and y, and sizeDelta is the size.</summary>
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -298,43 +232,34 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
         /// <summary>The lower left corner; setting it keeps the upper right corner in place.</summary>
         public Vector2 offsetMin
         {
-            get => anchoredPosition - Vector2.Scale(sizeDelta, pivot);
+            get => anchoredPosition - sizeDelta / 2;
             set
             {
-                Vector2 upperRight = anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
+                Vector2 upperRight = anchoredPosition + sizeDelta / 2;
                 sizeDelta = upperRight - value;
-                anchoredPosition = value + Vector2.Scale(sizeDelta, pivot);
+                anchoredPosition = value + sizeDelta / 2;
             }
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
         public readonly Type[] types;
         public RequireComponent(params Type[] types) { this.types = types; }
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class SpaceAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 }

@@ -4,10 +4,10 @@ using System;
 namespace UnityEngine
 {
     /// <summary>Draws nothing; it only has world bounds.</summary>
-    public class Renderer : Component
+    public abstract class Renderer : Component
     {
         public Material material { get; set; }
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public abstract Bounds bounds { get; }
 
         /// <summary>The world box around a local rectangle of t.</summary>
         internal static Bounds WorldBox(Transform t, Vector2 lo, Vector2 hi)
@@ -26,7 +26,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public bool flipX { get; set; }
         public bool flipY { get; set; }
-        public Color color { get; set; } = Color.white;
 
         /// <summary>The drawn size: the sprite's size until set.</summary>
         public Vector2 size
@@ -66,8 +65,6 @@ namespace UnityEngine
         {
             get
             {
-                if (points.Length == 0)
-                    return base.bounds;
                 Bounds b = Bounds.Around(points);
                 b.size += Vector3.one * widthMultiplier;
                 return b;
@@ -88,29 +85,7 @@ namespace UnityEngine
         public Vector2 offset { get; set; }
         public abstract Bounds bounds { get; }
 
-        /// <summary>The body on this object or the nearest parent.</summary>
-        public Rigidbody2D attachedRigidbody
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parentT)
-                    if (t.go.GetComponent<Rigidbody2D>() is Rigidbody2D rb)
-                        return rb;
-                return null;
-            }
-        }
-
         internal abstract bool HitsCircle(Vector2 center, float radius);
-
-        internal static bool Overlap(Collider2D a, Collider2D b)
-        {
-            if (a is CircleCollider2D ca)
-                return b.HitsCircle(ca.bounds.center, ca.bounds.extents.x);
-            if (b is CircleCollider2D cb)
-                return a.HitsCircle(cb.bounds.center, cb.bounds.extents.x);
-            Bounds p = a.bounds, q = b.bounds;
-            return p.min.x <= q.max.x && q.min.x <= p.max.x && p.min.y <= q.max.y && q.min.y <= p.max.y;
-        }
     }
 
     public class BoxCollider2D : Collider2D

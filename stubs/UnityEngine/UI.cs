@@ -14,7 +14,6 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : MonoBehaviour
     {
         public Color color { get; set; } = Color.white;
@@ -35,26 +34,23 @@ namespace UnityEngine.UI
 
     public class Button : MonoBehaviour
     {
-        public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public UnityEvent onClick { get; } = new UnityEvent();
     }
 
-    /// <summary>Setting value clamps it to [minValue, maxValue] and raises onValueChanged when it changes.</summary>
+    /// <summary>Setting value clamps it to [0, maxValue] and raises onValueChanged when it changes.</summary>
     public class Slider : MonoBehaviour
     {
         private float current;
 
-        public float minValue { get; set; }
         public float maxValue { get; set; } = 1;
-        public UnityEvent<float> onValueChanged { get; set; } = new UnityEvent<float>();
+        public UnityEvent<float> onValueChanged { get; } = new UnityEvent<float>();
 
         public float value
         {
             get => current;
             set
             {
-                value = Mathf.Clamp(value, minValue, maxValue);
+                value = Mathf.Clamp(value, 0, maxValue);
                 if (current == value)
                     return;
                 current = value;
@@ -63,13 +59,12 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Content is a child of the viewport (or of the scroll rect); normalized positions map onto
-    /// content.anchoredPosition through both sizes and pivots: vertical 1 shows the top, 0 the bottom.
-    /// In LateUpdate inertia moves the content by velocity, and onValueChanged is raised when the content moved.</summary>
-    [RequireComponent(typeof(RectTransform))]
+    /// <summary>Content is a child of the viewport; normalized positions map onto content.anchoredPosition through
+    /// both sizes: vertical 1 shows the top, 0 the bottom. In LateUpdate inertia moves the content by velocity, and
+    /// onValueChanged is raised when the content moved.</summary>
     public class ScrollRect : MonoBehaviour
     {
-        [NonSerialized] private Vector2? lastPosition;
+        [NonSerialized] private Vector2 lastPosition;
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
@@ -77,40 +72,32 @@ namespace UnityEngine.UI
         public bool vertical { get; set; } = true;
         public bool inertia { get; set; } = true;
         public Vector2 velocity { get; set; }
-        public UnityEvent<Vector2> onValueChanged { get; set; } = new UnityEvent<Vector2>();
-
-        private RectTransform View => viewport != null ? viewport : (RectTransform)transform;
+        public UnityEvent<Vector2> onValueChanged { get; } = new UnityEvent<Vector2>();
         public Vector2 normalizedPosition => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
 
         public float horizontalNormalizedPosition
         {
-            get => GetNormalized(content.anchoredPosition.x, content.rect.x, content.rect.width, View.rect.x, View.rect.width);
-            set => content.anchoredPosition = new Vector2(SetNormalized(value, content.anchoredPosition.x, content.rect.x, content.rect.width, View.rect.x, View.rect.width), content.anchoredPosition.y);
+            get => GetNormalized(content.anchoredPosition.x, content.sizeDelta.x, viewport.sizeDelta.x);
+            set => content.anchoredPosition = new Vector2(SetNormalized(value, content.anchoredPosition.x, content.sizeDelta.x, viewport.sizeDelta.x), content.anchoredPosition.y);
         }
 
         public float verticalNormalizedPosition
         {
-            get => GetNormalized(content.anchoredPosition.y, content.rect.y, content.rect.height, View.rect.y, View.rect.height);
-            set => content.anchoredPosition = new Vector2(content.anchoredPosition.x, SetNormalized(value, content.anchoredPosition.y, content.rect.y, content.rect.height, View.rect.y, View.rect.height));
+            get => GetNormalized(content.anchoredPosition.y, content.sizeDelta.y, viewport.sizeDelta.y);
+            set => content.anchoredPosition = new Vector2(content.anchoredPosition.x, SetNormalized(value, content.anchoredPosition.y, content.sizeDelta.y, viewport.sizeDelta.y));
         }
 
-        // 0 when the content's low edge meets the view's low edge, 1 when the high edges meet.
-        private static float GetNormalized(float position, float contentMin, float contentSize, float viewMin, float viewSize) =>
-            contentSize <= viewSize ? (viewMin > position + contentMin ? 1 : 0) : (viewMin - position - contentMin) / (contentSize - viewSize);
+        // 0 when the content's low edge meets the view's low edge, 1 when the high edges meet (both pivots in the middle).
+        private static float GetNormalized(float position, float contentSize, float viewSize) =>
+            contentSize <= viewSize ? (position < (contentSize - viewSize) / 2 ? 1 : 0) : 0.5f - position / (contentSize - viewSize);
 
-        private static float SetNormalized(float value, float position, float contentMin, float contentSize, float viewMin, float viewSize) =>
-            contentSize <= viewSize ? position : viewMin - value * (contentSize - viewSize) - contentMin;
+        private static float SetNormalized(float value, float position, float contentSize, float viewSize) =>
+            contentSize <= viewSize ? position : (0.5f - value) * (contentSize - viewSize);
 
-        private void OnEnable()
-        {
-            if (content != null)
-                lastPosition = content.anchoredPosition;
-        }
+        private void OnEnable() => lastPosition = content.anchoredPosition;
 
         private void LateUpdate()
         {
-            if (content == null)
-                return;
             if (!inertia)
                 velocity = Vector2.zero;
             else if (velocity != Vector2.zero)
@@ -122,7 +109,7 @@ namespace UnityEngine.UI
                     velocity = Vector2.zero;
             }
             Vector2 now = content.anchoredPosition;
-            if (lastPosition.HasValue && !lastPosition.Value.Equals(now))
+            if (!lastPosition.Equals(now))
                 onValueChanged.Invoke(normalizedPosition);
             lastPosition = now;
         }
@@ -141,7 +128,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
 
         public void Invoke()
         {
@@ -155,7 +141,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
 
         public void Invoke(T0 arg0)
         {
