@@ -161,7 +161,7 @@ public class MenuTests
         Assert.Equal(new[] { "Default - 0 stars", "Cat - 0 stars (selected)" }, new[] { TextOf("character_0"), TextOf("character_1") });
         Program.Command("key escape");
         Assert.Null(Shown("characterLayerCtrl"));
-        Assert.Equal("cat", Ui.Field<SkeletonAnimation>(PlayFirstSong(), "playAnimation").skeleton.Skin.Name);
+        Assert.Equal("cat", Ui.Field<SkeletonAnimation>(PlayFirstSong(), "playAnimation").skeleton.Skin);
     }
 
     [Fact]

@@ -5,23 +5,14 @@ using UnityEngine;
 
 namespace Spine
 {
-    public class Skin
-    {
-        public string Name { get; }
-
-        public Skin(string name)
-        {
-            Name = name;
-        }
-    }
-
     public class Skeleton
     {
-        public Skin Skin { get; private set; }
+        /// <summary>The name of the skin the skeleton wears.</summary>
+        public string Skin { get; private set; }
 
         public void SetSkin(string skinName)
         {
-            Skin = new Skin(skinName);
+            Skin = skinName;
         }
 
         /// <summary>Puts the slots back to their setup attachments; there is nothing to draw here.</summary>
@@ -30,29 +21,14 @@ namespace Spine
         }
     }
 
-    public class Animation
-    {
-        public string Name { get; }
-
-        public Animation(string name)
-        {
-            Name = name;
-        }
-    }
-
-    public class TrackEntry
-    {
-        public Animation Animation { get; internal set; }
-        public bool Loop { get; set; }
-    }
-
+    /// <summary>The animation name and loop flag set on each track.</summary>
     public class AnimationState
     {
-        private readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
+        private readonly Dictionary<int, (string name, bool loop)> tracks = new Dictionary<int, (string name, bool loop)>();
 
-        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
+        public void SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            return tracks[trackIndex] = new TrackEntry { Animation = new Animation(animationName), Loop = loop };
+            tracks[trackIndex] = (animationName, loop);
         }
 
         /// <summary>Poses the skeleton from the current animations; there is nothing to pose here.</summary>
