@@ -111,6 +111,7 @@ public class ResultCtrl : MonoBehaviour
 
     public void ResetGame()
     {
+        _isContinuing = false;
         ScoreText.text = "0";
         GameManager.Instance.StartResetGame();
         SoundPalette.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);

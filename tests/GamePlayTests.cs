@@ -115,6 +115,12 @@ public class GamePlayTests
         PlayerDataService.Instance.Init();
         Assert.Equal(2, Profile.gameData.totalGamePlay);
         Assert.Equal(1, PlayerDataService.Instance.GetSongResult(0).star);
+
+        // Restarted after that result: the new run counts its score from 0.
+        Click("btnRestart");
+        Click("StartGame");
+        Tap(1, 3);
+        Assert.Equal("15", result.ScoreText.text);
     }
 
     [Fact]
