@@ -144,7 +144,6 @@ public static class MenuScene
         var t = hud.transform;
         Ui.Views(hud, "profileHUD", "lbLife", "lifeCountDownObj", "CGMessage", "lbMessage", "infinityHeartObj", "normalHeartObj");
         hud.lifeCountDownFill = Ui.Image("lifeCountDownFill", hud.lifeCountDownObj.transform);
-        Ui.Text("lbCountDown", hud.lifeCountDownObj.transform).gameObject.AddComponent<LifeCountDownLabel>().hud = hud;
         hud.lifeCountDownObj.SetActive(false);
         Ui.Set(hud, "lbHeartDuration", Ui.Text("lbHeartDuration", Ui.Field<GameObject>(hud, "infinityHeartObj").transform));
         hud.CGMessage.alpha = 0;
@@ -193,17 +192,6 @@ public static class MenuScene
             Ui.Button(method, layer.transform, layer);
         }
         return layer;
-    }
-
-    /// <summary>The HUD's life countdown (TimeCountDown) as minutes:seconds, on its own Text.</summary>
-    public class LifeCountDownLabel : MonoBehaviour
-    {
-        public HUDSceneCtrl hud;
-
-        void Update()
-        {
-            GetComponent<Text>().text = string.Format("{0:D2}:{1:D2}", hud.TimeCountDown / 60, hud.TimeCountDown % 60);
-        }
     }
 
     static Sprite[] Sprites(string name, int count)

@@ -90,7 +90,7 @@ public class PlayerDataService : Singleton<PlayerDataService>
             model.lastAddLifeMillisecond = Now();
         }
         Save();
-        OnLifeChange?.Invoke();
+        if (OnLifeChange != null) OnLifeChange();
         return true;
     }
 
@@ -107,21 +107,21 @@ public class PlayerDataService : Singleton<PlayerDataService>
         model.live = Math.Min(Configs.PLAYER_MAX_LIFE, model.live + lifeAdd);
         model.lastAddLifeMillisecond += (long)lifeAdd * Configs.PLAYER_REFILL_LIFE_SECOND;
         Save();
-        OnLifeChange?.Invoke();
+        if (OnLifeChange != null) OnLifeChange();
     }
 
     public void Add50Lifes()
     {
         Model.live += 50;
         Save();
-        OnLifeChange?.Invoke();
+        if (OnLifeChange != null) OnLifeChange();
     }
 
     public void Active24HourFreeLife()
     {
         Model.last24HourFreeLifeActive = Now();
         Save();
-        OnInfinityLifeChange?.Invoke();
+        if (OnInfinityLifeChange != null) OnInfinityLifeChange();
     }
 
     public void SetPremiumVersion(bool isPremium)

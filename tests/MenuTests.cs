@@ -55,7 +55,7 @@ public class MenuTests
         Assert.Equal("9", TextOf("lbLife"));
         int left = HUDSceneCtrl.Instance.TimeCountDown;
         Assert.InRange(left, 140, 150);
-        Assert.Matches("^02:[23][0-9]$", TextOf("lbCountDown"));
+        Assert.Equal(1 - left / 180f, HUDSceneCtrl.Instance.lifeCountDownFill.fillAmount, 3);
         Engine.Run(left - 1);
         Assert.Equal("9", TextOf("lbLife"));
         Engine.Run(2f);

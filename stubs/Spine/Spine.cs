@@ -1,6 +1,5 @@
-// Stand-in for the Spine runtime (not its maker's code): skeleton and animation state only (skin, animation per track, loop); nothing is drawn.
+// Stand-in for the Spine runtime (not its maker's code): skeleton and animation state only (the skin); nothing is drawn or animated.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Spine
@@ -21,14 +20,11 @@ namespace Spine
         }
     }
 
-    /// <summary>The animation name and loop flag set on each track.</summary>
+    /// <summary>Plays animations on tracks; there is nothing to animate here.</summary>
     public class AnimationState
     {
-        private readonly Dictionary<int, (string name, bool loop)> tracks = new Dictionary<int, (string name, bool loop)>();
-
         public void SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            tracks[trackIndex] = (animationName, loop);
         }
 
         /// <summary>Poses the skeleton from the current animations; there is nothing to pose here.</summary>

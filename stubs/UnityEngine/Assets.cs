@@ -15,7 +15,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string dataPath => Engine.AssetsPath;
         public static string streamingAssetsPath => Path.Combine(Engine.AssetsPath, "StreamingAssets");
         public static string persistentDataPath => Engine.PersistentDataPath;
         public static NetworkReachability internetReachability => Engine.Reachability;
