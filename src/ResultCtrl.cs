@@ -33,6 +33,7 @@ public class ResultCtrl : MonoBehaviour
     private long _quantityCurrent;
     private long _quantityRaise;
     private Tweener _tweenCurrencyRaise;
+    private Tweener _tweenTapToStart;
 
     void OnEnable()
     {
@@ -179,7 +180,9 @@ public class ResultCtrl : MonoBehaviour
     {
         StartCoroutine(MMFade.FadeCanvasGroup(startWindow, 0.25f, 1));
         startWindow.blocksRaycasts = true;
-        lbTapToStart.DOColor(Color.white, 1).SetLoops(-1, LoopType.Yoyo).Play();
+        // The endless blink is started once; later start windows keep it.
+        if (_tweenTapToStart == null)
+            _tweenTapToStart = lbTapToStart.DOColor(Color.white, 1).SetLoops(-1, LoopType.Yoyo).Play();
         GameManager.Instance.PauseGame();
         if (RoadManager.Instance.pitchRate > 1)
         {
@@ -214,6 +217,7 @@ public class ResultCtrl : MonoBehaviour
     {
         _quantityCurrent = 0;
         continueCountDownFill.fillAmount = 1;
+        continueCountObj.SetActive(true);
         // Tweens from 0 to 0.99 over totalSecond, emptying the fill; completion triggers the
         // timeout path.
         _tweenCurrencyRaise = DOTween.To(() => { return _quantityCurrent; }, (v) =>

@@ -184,7 +184,6 @@ public class RoadManager : Singleton<RoadManager> {
             // measured from the last note that was not skipped.
             if (data[i].timeAppear == data[i - 1].timeAppear) continue;  //lock bug lech&spam
             var distance = player.Controller.runSpeed * (data[i].timeAppear - data[lastIndexNote].timeAppear);
-            lastIndexNote = i;
             //***********YOU NEED ZONE HERE***********
             GameObject point = pointPrefab;
             var dir = 0;
@@ -258,7 +257,10 @@ public class RoadManager : Singleton<RoadManager> {
                 }
             }
             //***********YOU NEED ZONE HERE***********
-            if (data[i].stringIndex == 4) continue;
+            // A fifth-string note gets no point unless its direction is forced above (note 1, a star
+            // or the note after one).
+            if (data[i].stringIndex == 4 && !mileStoneList.Contains(i)) continue;
+            lastIndexNote = i;
             // Directions accumulate, so each point is rotated relative to the previous heading,
             // not the world axes.
             lastDirection = Quaternion.Euler(0, 0, dir) * lastDirection;
@@ -661,14 +663,14 @@ public class RoadManager : Singleton<RoadManager> {
     
 
     /// <summary>
-    /// Skips the last milestone, which stays at the bar's end. Index positions are read after
-    /// removal shifted the points.
+    /// Skips the last milestone, which stays at the bar's end. Indices are read as after removal:
+    /// less the two points removed at each earlier milestone and the one removed just before it.
     /// </summary>
     void RecaculateMilestoneJourney()
     {
         for (int i = RoadPoint.mileStones.Count - 2; i >= 0; i--)
         {
-            var percent = (float) RoadPoint.mileStones[i] / (float) RoadPoint.Count;
+            var percent = (float) (RoadPoint.mileStones[i] - 2 * i - 1) / (float) RoadPoint.Count;
             milestones[i].transform.localPosition = new Vector2(journeyWidth * percent,
                 milestones[i].transform.localPosition.y);
         }
@@ -688,8 +690,7 @@ public class RoadManager : Singleton<RoadManager> {
     float currentJourneyPercent=0;
 
     /// <summary>
-    /// Cycles materials on every call. The index is never wrapped, so it runs past materials.Length
-    /// after enough calls.
+    /// Cycles materials on every call, back to the first after the last.
     /// </summary>
     public void ChangeRoadsMat()
     {
@@ -698,7 +699,7 @@ public class RoadManager : Singleton<RoadManager> {
             lineList[i].material = materials[_curTestMatIndex];
         }
 
-        _curTestMatIndex++;
+        _curTestMatIndex = (_curTestMatIndex + 1) % materials.Length;
     }
 }
 

@@ -22,6 +22,7 @@ public class SoundPalette : Singleton<SoundPalette>
     public AudioClip[] bgm;
 
     bool isPlayBGM = false;
+    Tween fadeBGM;
     private void Start()
     {
         // Runs first so the effect and music volumes come from saved settings and both dedicated
@@ -195,11 +196,11 @@ public class SoundPalette : Singleton<SoundPalette>
 
     /// <summary>
     /// isPlayBGM is cleared at once, so PlayBGM can start a new track while this fade is still
-    /// running.
+    /// running; PlayBGM then ends the fade.
     /// </summary>
     public void StopBGM(float timeFade = 0.5f)
     {
-        bgmSource.DOFade(0, timeFade).OnComplete(() =>
+        fadeBGM = bgmSource.DOFade(0, timeFade).OnComplete(() =>
         {
             bgmSource.Stop();
         }).Play();
@@ -229,6 +230,7 @@ public class SoundPalette : Singleton<SoundPalette>
     {
         if (!isPlayBGM)
         {
+            fadeBGM.Kill();
             int index = Random.Range(0, bgm.Length);
             // Music plays at 60% of the saved multiplier, which is 0 or 1, so either silent or
             // 0.6.

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Evvezo.Data;
 using Evvezo.Utils;
+using NAudio.Midi;
 using UnityEngine;
 using Xunit;
 using static TestGame;
@@ -27,9 +28,9 @@ public class GamePlayTests
     }
 
     /// <summary>Start-up to the song list (lives left as given), then a click on the first row.</summary>
-    void ChooseSong(int lives = 10)
+    void ChooseSong(int lives = 10, string configUrl = null)
     {
-        Start(NewFolder());
+        Start(NewFolder(), configUrl);
         Profile.live = lives;
         result = PlayFirstSong();
     }
@@ -142,6 +143,32 @@ public class GamePlayTests
         Assert.Equal(1f, result.startWindow.alpha);
         Click("StartGame");
         Tap(after, LastTap);
+        Engine.Run(2f);
+        AssertEndless();
+    }
+
+    [Fact]
+    public void FifthStringNotesGetNoPointYetTheRoadKeepsTimeAndTheStars()
+    {
+        // The first song's chart with its first star's note and its eighth note on the fifth string.
+        string folder = NewFolder(), songs = Path.Combine(Application.streamingAssetsPath, "Songs");
+        MidiFile midi = new MidiFile(Path.Combine(songs, "song0.mid"), false);
+        List<NoteOnEvent> notes = midi.Events.SelectMany(t => t).OfType<NoteOnEvent>().Where(n => n.Velocity > 0 && n.NoteNumber >= 84 && n.NoteNumber <= 88).OrderBy(n => n.AbsoluteTime).ToList();
+        notes[(int)(notes.Count * 0.3f)].NoteNumber = 88;
+        notes[7].NoteNumber = 88;
+        MidiFile.Export(Path.Combine(folder, "chart.mid"), midi.Events);
+        ChooseSong(10, NewerSongConfig(folder, "id\tsongName\tsinger\tisLocal\turlSongData\turlNoteData\tisCameraRotate\troadID\tbgID\n" +
+            "0\tChart\tTester\tfalse\t" + Url(Path.Combine(songs, "song0.wav")) + "\t" + Url(Path.Combine(folder, "chart.mid")) + "\tfalse\t0\t0\n"));
+        // The start point, a point per note but the eighth, less the two before each of the first two
+        // stars; each as far from the one before as the run speed (4) goes between their notes.
+        Assert.Equal(notes.Count - 4, Road.Count);
+        for (int k = 2; k < Road.Count; k++)
+        {
+            float gap = float.Parse(Road.pointObj[k].name) - float.Parse(Road.pointObj[k - 1].name);
+            Assert.Equal(4 * gap, Vector3.Distance(Road.points[k], Road.points[k - 1]), 0.01f);
+        }
+        Click("StartGame");
+        Tap(1, LastTap);
         Engine.Run(2f);
         AssertEndless();
     }

@@ -48,17 +48,22 @@ public class MenuTests
         Assert.Equal("10", TextOf("lbLife"));
         Assert.Null(Shown("lifeCountDownObj"));
 
-        Profile.live = 9;
+        Profile.live = 8;
         Profile.lastAddLifeMillisecond = Now() - 30;
         PlayerDataService.Instance.Save();
         Start(data);
-        Assert.Equal("9", TextOf("lbLife"));
+        Assert.Equal("8", TextOf("lbLife"));
         int left = HUDSceneCtrl.Instance.TimeCountDown;
         Assert.InRange(left, 140, 150);
         Assert.Equal(1 - left / 180f, HUDSceneCtrl.Instance.lifeCountDownFill.fillAmount, 3);
         Engine.Run(left - 1);
-        Assert.Equal("9", TextOf("lbLife"));
+        Assert.Equal("8", TextOf("lbLife"));
         Engine.Run(2f);
+        Assert.Equal("9", TextOf("lbLife"));
+        // The next life takes a whole refill period: one countdown runs.
+        Engine.Run(170f);
+        Assert.Equal("9", TextOf("lbLife"));
+        Engine.Run(12f);
         Assert.Equal("10", TextOf("lbLife"));
         Assert.Null(Shown("lifeCountDownObj"));
     }
@@ -104,6 +109,24 @@ public class MenuTests
         Click("soundToggle");
         Assert.Equal(1, PlayerPrefs.GetInt(GameConst.OPTION_SOUND));
         Assert.Equal(0, PlayerPrefs.GetInt(GameConst.OPTION_MUSIC));
+    }
+
+    [Fact]
+    public void MusicPlaysAgainWhenTheSongListReturnsDuringItsFadeOut()
+    {
+        Start(data);
+        Profile.isGiftSong = true;
+        PlayAndFall(0);
+        Profile.live = 0;
+        Click("BackToMainMenu");
+        Engine.Run(3f);
+        // No life for the gift song: the music fades out, and the list, opened again meanwhile, plays it.
+        Click("PlaySong");
+        Click("settingBtn");
+        Click("OnBackClicked");
+        Engine.Run(1f);
+        Assert.True(SoundPalette.Instance.bgmSource.isPlaying);
+        Assert.Equal(0.6f, SoundPalette.Instance.bgmSource.volume, 4);
     }
 
     [Fact]
