@@ -85,6 +85,8 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
                 {
                     botBlankItem = bottomItemIndexSize;
                 }
+                // Rows are placed below the top blank rows, so the content holds them too.
+                blankSpace = topBlankItem * itemSize;
             }
             this.contentHeight = contentHeight1 + blankSpace;
             content.SetHeight(this.contentHeight);
@@ -172,7 +174,7 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
                     }
                     else
                     {
-                        list_skip_Object[i].transform.localPosition = new Vector3((-itemSize) * (index) - itemSize / 2, list_skip_Object[i].transform.localPosition.y, 0);
+                        list_skip_Object[i].transform.localPosition = new Vector3(-((-itemSize) * (index) - itemSize / 2), list_skip_Object[i].transform.localPosition.y, 0);
                     }
                 }
             }
@@ -565,9 +567,8 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         if (screens > 0)
         {
             points = new float[screens];
-            // Snap points spread evenly over normalised 0..1; with a single item this divides by
-            // zero and stepSize becomes infinity.
-            stepSize = 1f / (screens - 1);
+            // Snap points spread evenly over normalised 0..1; a single item gets the one point 0.
+            stepSize = screens > 1 ? 1f / (screens - 1) : 0;
             for (int i = 0; i < screens; i++)
             {
                 points[i] = i * (stepSize);
@@ -634,6 +635,11 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
 
     void IDragHandler.OnDrag(PointerEventData data)
     {
+        if (enableSnap && dragInit)
+        {
+            dragStartNearest = FindNearest(scroll.verticalNormalizedPosition, points);
+            dragInit = false;
+        }
         LerpH = false;
         LerpV = false;
     }
@@ -651,11 +657,11 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
             if (scroll.velocity.sqrMagnitude > inertiaCutoffMagnitude * inertiaCutoffMagnitude)
             {
                 //Next
-                if (scroll.velocity.x < 0)
+                if (scroll.velocity.y < 0)
                 {
                     nearest = dragStartNearest + 1;
                 }
-                else if (scroll.velocity.x > 1)
+                else if (scroll.velocity.y > 1)
                 {
                     nearest = dragStartNearest - 1;
                 }

@@ -249,8 +249,8 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
             for (int i = currentChar; i < contentLenght; i++)
             {
                 alphabetSortedList[i] = alphabetSortedList[i].ToUpper();
-                if ((alphabetSortedList[i].Substring(0, 1)).CompareTo(c + string.Empty) >= 0 &&
-                    (alphabetSortedList[i].Substring(0, 1)).CompareTo(nextChar + string.Empty) == -1)
+                if (string.CompareOrdinal(alphabetSortedList[i].Substring(0, 1), c + string.Empty) >= 0 &&
+                    string.CompareOrdinal(alphabetSortedList[i].Substring(0, 1), nextChar + string.Empty) < 0)
                 {
                     isExitsSong = true;
                     currentChar += 1;
@@ -272,8 +272,8 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
             }
         }
 
-        // Only names after the Z group that begin outside A to Z count for "#"; isExitsSong
-        // carries over from Z, so an existing Z group also adds a "#" entry.
+        // Only names after the Z group that begin outside A to Z count for "#".
+        isExitsSong = false;
         for (int i = currentChar; i < contentLenght; i++)
         {
             alphabetSortedList[i] = alphabetSortedList[i].ToUpper();
@@ -318,11 +318,11 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
         // Moves back from a missing letter to the nearest earlier present letter, stopping at 0.
         while (listIgnoreAlphabet.Contains(newIndex))
         {
-            newIndex--;
             if(newIndex <= 0)
             {
                 break;
             }
+            newIndex--;
         }
         // Turns the 0 to 26 letter slot into a header index by subtracting the missing letters
         // before it.
