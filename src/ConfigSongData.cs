@@ -28,12 +28,12 @@ public class ConfigSongData : GConfigDataTable<ConfigSongItem>
         return songData;
     }
     /// <summary>
-    /// Ids below zero or above the entry count are logged and answered with the song keyed 0. Any
+    /// Ids below zero or at least the entry count are logged and answered with the song keyed 0. Any
     /// other id indexes the dictionary directly and throws if it is absent.
     /// </summary>
     public ConfigSongItem GetSongDataById(int id)
     {
-        if(id > songData.Count || id < 0)
+        if(id >= songData.Count || id < 0)
         {
             Debug.LogError("CAN NOT FIND ID["+id+"] IN SONG DIC");
             return songData[0];

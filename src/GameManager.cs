@@ -178,7 +178,7 @@ public class GameManager :
         else { 
             // Audio progress fills 0 to 0.75 of the bar. A progress of 0.5 shows 0.375.
             Evvezo.Utils.SingletonMono<DownloadFileUtil>.Instance.OnDownloadFile(urlSongFile, (resultCallback) => {
-                if (resultCallback != null && string.IsNullOrEmpty(resultCallback.www.error)) {
+                if (resultCallback != null && resultCallback.www != null && string.IsNullOrEmpty(resultCallback.www.error)) {
                     loadingBar.ShowProgressLoading(0.75f);
                     // Only freshly downloaded audio is written to the cache. Cached and bundled
                     // copies are not rewritten.
@@ -192,6 +192,7 @@ public class GameManager :
                 } else {
 
                     Debug.Log("Fail To downloaded from server");
+                    loadingBar.ShowMessageLoading(false, Evvezo.Utils.SingletonMono<CyraraLocalization>.Instance.GetString(103));
 
                 }
 
@@ -232,7 +233,7 @@ public class GameManager :
             else {
 
                 Evvezo.Utils.SingletonMono<DownloadFileUtil>.Instance.OnDownloadFile(urlMidiData, (resultCallback) => {
-                    if (resultCallback != null && string.IsNullOrEmpty(resultCallback.www.error)) {
+                    if (resultCallback != null && resultCallback.www != null && string.IsNullOrEmpty(resultCallback.www.error)) {
                         Debug.Log("download success in local");
                         loadingBar.ShowProgressLoading(1f);
                         binaryNoteData = resultCallback.www.bytes;
@@ -248,6 +249,7 @@ public class GameManager :
                             PrepareGamePlay();
                                 
                         }, resError => {
+                            loadingBar.ShowMessageLoading(false, Evvezo.Utils.SingletonMono<CyraraLocalization>.Instance.GetString(103));
                             Debug.LogError("Error load midi data from binaryNoteData: ERROR:" + resError);
                         });
                     } else {

@@ -24,9 +24,9 @@ public class IAPService : MoreMountains.Tools.PersistentSingleton<IAPService>
     }
     public void BuyItemWithProductID(string productID, System.Action<bool> onComplete = null){
 		UnityIAP.Instance.BuyProductID(productID);
-		// A null callback leaves the previous purchase's callback in place, so it may fire for
-		// this purchase.
-		if(onComplete != null) onFinishBuyProccess = onComplete;
+		// A null callback clears the previous purchase's callback, so it never fires for this
+		// purchase.
+		onFinishBuyProccess = onComplete;
 	}
 
     public string GetLocalPriceString(string productId){

@@ -130,12 +130,13 @@ public class InitializeSceneCtrl : MonoBehaviour
                 else
                 {
                     Debug.Log("Local game config version read: " + currentConfig.version);
-                    // The versions of the local copy are written to PlayerPrefs, so the later
-                    // steps compare the downloaded versions with the files actually stored on
-                    // disk.
-                    PlayerPrefs.SetInt("pref_config_localization_version", currentConfig.ConfigLocalization_Version);
-                    PlayerPrefs.SetInt("pref_config_iap_data", currentConfig.ConfigIAPData_Version);
-                    PlayerPrefs.SetInt("pref_config_songdata_version", currentConfig.ConfigSongData_Version);
+                    // The versions of the local copy are written to PlayerPrefs only where none is
+                    // stored yet (the bundled files); steps 2 to 4 store each file's version when
+                    // they save it, so the later steps compare the downloaded versions with the
+                    // files actually stored on disk.
+                    PlayerPrefs.SetInt("pref_config_localization_version", PlayerPrefs.GetInt("pref_config_localization_version", currentConfig.ConfigLocalization_Version));
+                    PlayerPrefs.SetInt("pref_config_iap_data", PlayerPrefs.GetInt("pref_config_iap_data", currentConfig.ConfigIAPData_Version));
+                    PlayerPrefs.SetInt("pref_config_songdata_version", PlayerPrefs.GetInt("pref_config_songdata_version", currentConfig.ConfigSongData_Version));
                 }
             }
             catch
@@ -194,9 +195,9 @@ public class InitializeSceneCtrl : MonoBehaviour
                 }
                 else
                 {
-                    // resultCallback.www can be null when this branch runs, so reading its error
-                    // here can throw.
-                    if (resultCallback != null)
+                    // resultCallback.www can be null when this branch runs, so its error is read
+                    // only when it is set.
+                    if (resultCallback != null && resultCallback.www != null)
                     {
                         Debug.LogWarning("Fail To downloaded from server:" + resultCallback.www.error);
                     }
@@ -228,7 +229,7 @@ public class InitializeSceneCtrl : MonoBehaviour
         DownloadGameConfig((res) =>
         {
             // A false result shows nothing here; DownloadGameConfig has already shown the retry
-            // button on a download error. When offline, nothing shows the retry button.
+            // button on a download error or when offline.
             if (res.result)
             {
                 var data = res.data;
@@ -400,8 +401,9 @@ public class InitializeSceneCtrl : MonoBehaviour
 
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
-            // Offline with an outdated or missing copy gives result false and shows no message
-            // here.
+            // Offline with an outdated or missing copy gives result false and shows the retry
+            // button.
+            ShowMessageLoading(false, SingletonMono<CyraraLocalization>.Instance.GetString(101));
             configCallback(new ConfigCallBack(false, string.Empty, false));
         }
         else
@@ -432,7 +434,7 @@ public class InitializeSceneCtrl : MonoBehaviour
     /// </summary>
     private byte[] GetBinaryDataFromFileInCacheResource(string localConfigFile)
     {
-        var name = "LocalConfigFirstTime" + System.IO.Path.DirectorySeparatorChar + localConfigFile;
+        var name = "LocalConfigFirstTime/" + localConfigFile;
         var textAs = Resources.Load<TextAsset>(name);
         if (textAs != null)
         {

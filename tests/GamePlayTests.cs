@@ -167,6 +167,21 @@ public class GamePlayTests
         AssertEndless();
     }
 
+    /// <summary>A fourth song, not bundled, whose audio is missing or whose chart is not MIDI: chosen, it fails with retry.</summary>
+    [Theory]
+    [InlineData("missing.wav", "song0.mid")]
+    [InlineData("song0.wav", "song1.wav")]
+    public void FailedSongDownloadOrChartShowsRetry(string audio, string chart)
+    {
+        string data = NewFolder(), songs = Path.Combine(Application.streamingAssetsPath, "Songs");
+        string table = File.ReadAllText(Path.Combine(Engine.AssetsPath, "Resources", "LocalConfigFirstTime", "configdata.txt"));
+        Start(data, NewerSongConfig(data, table + "3\tFetched\tTester\tfalse\t" + Url(Path.Combine(songs, audio)) + "\t" + Url(Path.Combine(songs, chart)) + "\tfalse\t0\t0\n"));
+        Click("item_3");
+        Engine.Run(4f);
+        Assert.NotNull(Shown("btnRetry"));
+        Assert.Equal("Download failed.", GameManager.Instance.loadingBar.progressBarMessage.text);
+    }
+
     [Fact]
     public void NoLifeLeftShowsMessage205AndLoadsNothing()
     {

@@ -42,12 +42,47 @@ public class StartupTests
         Assert.Equal(BundledSongs, SongRows());
     }
 
+    static string SongsWithExtra()
+    {
+        return File.ReadAllText(Path.Combine(Engine.AssetsPath, "Resources", "LocalConfigFirstTime", "configdata.txt")) + "3\tExtra Song\tTester\ttrue\tSongs/song0.wav\tSongs/song0.mid\tfalse\t0\t0\n";
+    }
+
+    /// <summary>Starts online with a newer main config whose song table is not there: step 4 fails.</summary>
+    static string StartWithSongTableMissing(string data)
+    {
+        string url = NewerSongConfig(data, SongsWithExtra());
+        File.Delete(Path.Combine(data, "songs.txt"));
+        Start(data, url);
+        Assert.NotNull(Shown("btnRetry"));
+        return url;
+    }
+
+    [Fact]
+    public void SongTableThatFailedIsDownloadedAfterRestart()
+    {
+        string data = NewFolder();
+        string url = StartWithSongTableMissing(data);
+        File.WriteAllText(Path.Combine(data, "songs.txt"), SongsWithExtra());
+        Start(data, url);
+        Assert.Equal(BundledSongs.Append("item_3=Extra Song"), SongRows());
+    }
+
+    [Fact]
+    public void OfflineWithAnOutdatedSongTableShowsRetry()
+    {
+        string data = NewFolder();
+        StartWithSongTableMissing(data);
+        Start(data, offline: true);
+        Assert.NotNull(Shown("btnRetry"));
+        Assert.Equal("No internet connection.", TextOf("progressBarMessage"));
+        Assert.Empty(SongRows());
+    }
+
     [Fact]
     public void NewerSongConfigIsDownloadedListedAndUsedOffline()
     {
         string data = NewFolder();
-        string songs = File.ReadAllText(Path.Combine(Engine.AssetsPath, "Resources", "LocalConfigFirstTime", "configdata.txt"));
-        Start(data, NewerSongConfig(data, songs + "3\tExtra Song\tTester\ttrue\tSongs/song0.wav\tSongs/song0.mid\tfalse\t0\t0\n"));
+        Start(data, NewerSongConfig(data, SongsWithExtra()));
         Assert.Equal(BundledSongs.Append("item_3=Extra Song"), SongRows());
         Assert.Equal(2, PlayerPrefs.GetInt("pref_config_songdata_version"));
         Assert.Contains("Extra Song", System.Text.Encoding.UTF8.GetString(FileUtilities.LoadFile("configdata")));
