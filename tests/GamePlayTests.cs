@@ -201,8 +201,7 @@ public class GamePlayTests
     public void FailedSongDownloadOrChartShowsRetry(string audio, string chart)
     {
         string data = NewFolder(), songs = Path.Combine(Application.streamingAssetsPath, "Songs");
-        string table = File.ReadAllText(Path.Combine(Engine.AssetsPath, "Resources", "LocalConfigFirstTime", "configdata.txt"));
-        Start(data, NewerSongConfig(data, table + "3\tFetched\tTester\tfalse\t" + Url(Path.Combine(songs, audio)) + "\t" + Url(Path.Combine(songs, chart)) + "\tfalse\t0\t0\n"));
+        Start(data, NewerSongConfig(data, BundledSongsAnd("3\tFetched\tTester\tfalse\t" + Url(Path.Combine(songs, audio)) + "\t" + Url(Path.Combine(songs, chart)) + "\tfalse\t0\t0\n")));
         Click("item_3");
         Engine.Run(4f);
         Assert.NotNull(Shown("btnRetry"));

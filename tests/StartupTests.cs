@@ -44,7 +44,7 @@ public class StartupTests
 
     static string SongsWithExtra()
     {
-        return File.ReadAllText(Path.Combine(Engine.AssetsPath, "Resources", "LocalConfigFirstTime", "configdata.txt")) + "3\tExtra Song\tTester\ttrue\tSongs/song0.wav\tSongs/song0.mid\tfalse\t0\t0\n";
+        return BundledSongsAnd("3\tExtra Song\tTester\ttrue\tSongs/song0.wav\tSongs/song0.mid\tfalse\t0\t0\n");
     }
 
     /// <summary>Starts online with a newer main config whose song table is not there: step 4 fails.</summary>

@@ -76,6 +76,12 @@ static class TestGame
         return Url(Path.Combine(folder, "gameconfig.json"));
     }
 
+    /// <summary>The bundled song table with rows appended.</summary>
+    public static string BundledSongsAnd(string rows)
+    {
+        return File.ReadAllText(Path.Combine(Engine.AssetsPath, "Resources", "LocalConfigFirstTime", "configdata.txt")) + rows;
+    }
+
     /// <summary>A main config whose song table is one version newer, linked to songs (a table) in folder.</summary>
     public static string NewerSongConfig(string folder, string songs)
     {
