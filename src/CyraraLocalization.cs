@@ -16,7 +16,7 @@ public class CyraraLocalization : SingletonMono<CyraraLocalization>
     /// </summary>
     public void Init()
     {
-        byte[] data = FileUtilities.LoadFile("configLocalization");
+        byte[] data = FileUtilities.LoadFile(GameConst.FILE_NAME_LOCAL_CONFIG_LOCALIZATION);
         if (data == null)
         {
             data = Resources.Load<TextAsset>("LocalConfigFirstTime/configLocalization").bytes;

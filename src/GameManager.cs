@@ -299,7 +299,7 @@ public class GameManager :
         Singleton<PlayerInput>.Instance.SetupPlayer(isCamRotate, characterId, _playerRunSpeed);
         Singleton<RoadManager>.Instance.SetupRoad(notesData, backgroundTrack, roadMatID, MainGameManager.instance.playCount);
         // An unset preference reads as 1. A stored 0 gives a volume multiplier of 0.
-        Singleton<SoundPalette>.Instance.volumeMultiplier = PlayerPrefs.GetInt("OPTION_MUSIC", 1);
+        Singleton<SoundPalette>.Instance.volumeMultiplier = PlayerPrefs.GetInt(GameConst.OPTION_MUSIC, 1);
 
         // Waits one frame at a time until the road reports a non-negative init state.
         while (Singleton<RoadManager>.Instance.InitState < 0) {

@@ -127,9 +127,9 @@ public class HUDSceneCtrl : PersistentSingleton<HUDSceneCtrl>
 
         // All three must hold: not answered before, not shown this session, and read access not
         // granted.
-        if (PlayerPrefs.GetInt("PERMISSION_REQUEST", 0) == 0
+        if (PlayerPrefs.GetInt(GameConst.PERMISSION_REQUEST, 0) == 0
         && !SingletonMono<MainGameManager>.Instance.IsShowPermissionRequest
-        && AndroidPermissionsManager.IsPermissionGranted("android.permission.READ_EXTERNAL_STORAGE") == false)
+        && AndroidPermissionsManager.IsPermissionGranted(GameConst.STORAGE_PERMISSION) == false)
         {
             permissionAndroidLayerCtrl.ShowRequestPermission();
             // Session flag keeps the request to one showing per run even if the preference is
@@ -234,7 +234,7 @@ public class HUDSceneCtrl : PersistentSingleton<HUDSceneCtrl>
     public void ShowPremiumLayer()
     {
         MoreMountains.Tools.Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
-        SingletonMono<MainGameManager>.instance.OpeneScene("ShopScene");
+        SingletonMono<MainGameManager>.instance.OpeneScene(SceneNameConst.SHOP_SCENE);
     }
 
     public void ShowBuyDiamondLayer()
@@ -282,12 +282,12 @@ public class HUDSceneCtrl : PersistentSingleton<HUDSceneCtrl>
 
     public void OnPlayClicked()
     {
-        SingletonMono<MainGameManager>.Instance.OpeneScene("PlayScene");
+        SingletonMono<MainGameManager>.Instance.OpeneScene(SceneNameConst.PLAY_SCENE);
     }
 
     public void OnSettingClicked()
     {
-        SingletonMono<MainGameManager>.Instance.OpeneScene("SettingScene");
+        SingletonMono<MainGameManager>.Instance.OpeneScene(SceneNameConst.SETTING_SCENE);
         MoreMountains.Tools.Singleton<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.CLICK);
     }
 

@@ -37,7 +37,7 @@ public class InitializeSceneCtrl : MonoBehaviour
 
     void Start()
     {
-        SingletonMono<MainGameManager>.Instance.option = GenericSaveLoad.LoadObjectFromFile<OptionConfig>("configOption");
+        SingletonMono<MainGameManager>.Instance.option = GenericSaveLoad.LoadObjectFromFile<OptionConfig>(GameConst.FILE_NAME_LOCAL_CONFIG_OPTION);
         SingletonMono<CyraraLocalization>.Instance.Init();
         Step1_DownloadMainConfig();
     }
@@ -104,7 +104,7 @@ public class InitializeSceneCtrl : MonoBehaviour
         ShowMessageLoading(true, SingletonMono<CyraraLocalization>.Instance.GetString(100));
         bool isNeedDownload = false;
         GameConfigs currentConfig = null;
-        var localGameConfig = "gameconfig";
+        var localGameConfig = GameConst.FILE_NAME_LOCAL_CONFIG_MAIN;
         byte[] data = FileUtilities.LoadFile(localGameConfig);
         if (data == null)
         {
@@ -134,9 +134,9 @@ public class InitializeSceneCtrl : MonoBehaviour
                     // stored yet (the bundled files); steps 2 to 4 store each file's version when
                     // they save it, so the later steps compare the downloaded versions with the
                     // files actually stored on disk.
-                    PlayerPrefs.SetInt("pref_config_localization_version", PlayerPrefs.GetInt("pref_config_localization_version", currentConfig.ConfigLocalization_Version));
-                    PlayerPrefs.SetInt("pref_config_iap_data", PlayerPrefs.GetInt("pref_config_iap_data", currentConfig.ConfigIAPData_Version));
-                    PlayerPrefs.SetInt("pref_config_songdata_version", PlayerPrefs.GetInt("pref_config_songdata_version", currentConfig.ConfigSongData_Version));
+                    PlayerPrefs.SetInt(GameConst.PREF_CONFIG_LOCALIZATION_VERSION, PlayerPrefs.GetInt(GameConst.PREF_CONFIG_LOCALIZATION_VERSION, currentConfig.ConfigLocalization_Version));
+                    PlayerPrefs.SetInt(GameConst.PREF_CONFIG_IAP_DATA_VERSION, PlayerPrefs.GetInt(GameConst.PREF_CONFIG_IAP_DATA_VERSION, currentConfig.ConfigIAPData_Version));
+                    PlayerPrefs.SetInt(GameConst.PREF_CONFIG_SONGDATA_VERSION, PlayerPrefs.GetInt(GameConst.PREF_CONFIG_SONGDATA_VERSION, currentConfig.ConfigSongData_Version));
                 }
             }
             catch
@@ -220,11 +220,11 @@ public class InitializeSceneCtrl : MonoBehaviour
         Debug.Log("Step 2");
         currentStep = 2;
         var cloudConfigData = SingletonMono<MainGameManager>.Instance.mainGameConfigs;
-        var currentCodeConfigVersion = PlayerPrefs.GetInt("pref_config_localization_version");
+        var currentCodeConfigVersion = PlayerPrefs.GetInt(GameConst.PREF_CONFIG_LOCALIZATION_VERSION);
         var cloudConfigVersion = cloudConfigData.ConfigLocalization_Version;
         bool isSameVersion = currentCodeConfigVersion == cloudConfigVersion;
         string remoteLink = SingletonMono<MainGameManager>.Instance.mainGameConfigs.ConfigLocalization_Link;
-        string localLink = "configLocalization";
+        string localLink = GameConst.FILE_NAME_LOCAL_CONFIG_LOCALIZATION;
         ShowProgressLoading(0.4f);
         DownloadGameConfig((res) =>
         {
@@ -244,10 +244,10 @@ public class InitializeSceneCtrl : MonoBehaviour
                 else
                 {
                     Singleton<ConfigManager>.Instance.configString = cloudConfigString;
-                    GenericSaveLoad.SaveTextToFile(data, "configLocalization");
+                    GenericSaveLoad.SaveTextToFile(data, GameConst.FILE_NAME_LOCAL_CONFIG_LOCALIZATION);
                     // The version is stored only after the file is saved, so a crash between the
                     // two steps causes a download next time, not a stale match.
-                    PlayerPrefs.SetInt("pref_config_localization_version", SingletonMono<MainGameManager>.Instance.mainGameConfigs.ConfigLocalization_Version);
+                    PlayerPrefs.SetInt(GameConst.PREF_CONFIG_LOCALIZATION_VERSION, SingletonMono<MainGameManager>.Instance.mainGameConfigs.ConfigLocalization_Version);
                     SingletonMono<CyraraLocalization>.Instance.SetConfigString(Singleton<ConfigManager>.Instance.configString);
                     SingletonMono<CyraraLocalization>.Instance.SetDefaultLanguage();
                     Step3_DownloadConfigIAP();
@@ -261,11 +261,11 @@ public class InitializeSceneCtrl : MonoBehaviour
         Debug.Log("Step 3");
         currentStep = 3;
         var cloudConfigData = SingletonMono<MainGameManager>.Instance.mainGameConfigs;
-        var currentCodeConfigVersion = PlayerPrefs.GetInt("pref_config_iap_data");
+        var currentCodeConfigVersion = PlayerPrefs.GetInt(GameConst.PREF_CONFIG_IAP_DATA_VERSION);
         var cloudConfigVersion = cloudConfigData.ConfigIAPData_Version;
         bool isSameVersion = currentCodeConfigVersion == cloudConfigVersion;
         string remoteLink = SingletonMono<MainGameManager>.Instance.mainGameConfigs.ConfigIAPData_Link;
-        string localLink = "configIapData";
+        string localLink = GameConst.FILE_NAME_LOCAL_CONFIG_IAP_DATA;
         ShowProgressLoading(0.6f);
         DownloadGameConfig((res) =>
         {
@@ -281,8 +281,8 @@ public class InitializeSceneCtrl : MonoBehaviour
                 else
                 {
                     Singleton<ConfigManager>.Instance.configIAPData = cloudConfigIAPData;
-                    GenericSaveLoad.SaveTextToFile(data, "configIapData");
-                    PlayerPrefs.SetInt("pref_config_iap_data", SingletonMono<MainGameManager>.Instance.mainGameConfigs.ConfigIAPData_Version);
+                    GenericSaveLoad.SaveTextToFile(data, GameConst.FILE_NAME_LOCAL_CONFIG_IAP_DATA);
+                    PlayerPrefs.SetInt(GameConst.PREF_CONFIG_IAP_DATA_VERSION, SingletonMono<MainGameManager>.Instance.mainGameConfigs.ConfigIAPData_Version);
                     Step4_DownloadConfigSong();
                 }
             }
@@ -294,11 +294,11 @@ public class InitializeSceneCtrl : MonoBehaviour
         Debug.Log("Step 4");
         currentStep = 4;
         var cloudConfigData = SingletonMono<MainGameManager>.Instance.mainGameConfigs;
-        var currentCodeConfigVersion = PlayerPrefs.GetInt("pref_config_songdata_version");
+        var currentCodeConfigVersion = PlayerPrefs.GetInt(GameConst.PREF_CONFIG_SONGDATA_VERSION);
         var cloudConfigVersion = cloudConfigData.ConfigSongData_Version;
         bool isSameVersion = currentCodeConfigVersion == cloudConfigVersion;
         string remoteLink = SingletonMono<MainGameManager>.Instance.mainGameConfigs.ConfigSongData_Link;
-        string localLink = "configdata";
+        string localLink = GameConst.FILE_NAME_LOCAL_CONFIG_SONGDATA;
         ShowProgressLoading(0.8f);
         DownloadGameConfig((res) =>
         {
@@ -314,8 +314,8 @@ public class InitializeSceneCtrl : MonoBehaviour
                 else
                 {
                     Singleton<ConfigManager>.Instance.configSongData = cloudConfigSongData;
-                    GenericSaveLoad.SaveTextToFile(data, "configdata");
-                    PlayerPrefs.SetInt("pref_config_songdata_version", SingletonMono<MainGameManager>.Instance.mainGameConfigs.ConfigSongData_Version);
+                    GenericSaveLoad.SaveTextToFile(data, GameConst.FILE_NAME_LOCAL_CONFIG_SONGDATA);
+                    PlayerPrefs.SetInt(GameConst.PREF_CONFIG_SONGDATA_VERSION, SingletonMono<MainGameManager>.Instance.mainGameConfigs.ConfigSongData_Version);
                     Step_Final();
                 }
             }
@@ -351,14 +351,14 @@ public class InitializeSceneCtrl : MonoBehaviour
             {
                 Debug.Log("INIT STORE COMPLTE");
                 SingletonMono<MainGameManager>.Instance.ShowHUD();
-                SingletonMono<MainGameManager>.Instance.OpeneScene("SelectSongScene", true);
+                SingletonMono<MainGameManager>.Instance.OpeneScene(SceneNameConst.SELECT_SONG_SCENE, true);
             }
             else
             {
                 Debug.LogError("INIT STORE FAILED - MAKE SURE YOU ALREADY LOG GMAIL - BUT still let user play game");
 
                 SingletonMono<MainGameManager>.Instance.ShowHUD();
-                SingletonMono<MainGameManager>.Instance.OpeneScene("SelectSongScene", true);
+                SingletonMono<MainGameManager>.Instance.OpeneScene(SceneNameConst.SELECT_SONG_SCENE, true);
             }
 
         });

@@ -52,7 +52,7 @@ public class MainGameManager : SingletonMono<MainGameManager>
             return;
         isInit = true;
         InitScenePrefab();
-        OpeneScene("InitializeScene");
+        OpeneScene(SceneNameConst.INIT_SCENE);
         FacebookManager.Instance.Init();
     }
 
@@ -94,12 +94,12 @@ public class MainGameManager : SingletonMono<MainGameManager>
             sceneDic.Add(sceneName, prefScene);
         }
         currentSceneName = sceneName;
-        if (currentSceneName == "SelectSongScene")
+        if (currentSceneName == SceneNameConst.SELECT_SONG_SCENE)
         {
             HUDSceneCtrl.Instance.settingBtn.SetActive(true);
         }
         else
-        if (currentSceneName != "InitializeScene")
+        if (currentSceneName != SceneNameConst.INIT_SCENE)
         {
             HUDSceneCtrl.Instance.settingBtn.SetActive(false);
         }

@@ -72,6 +72,6 @@ public class SettingSceneCtrl : MonoBehaviour
 
     public void OnBackClicked()
     {
-        SingletonMono<MainGameManager>.Instance.OpeneScene("SelectSongScene");
+        SingletonMono<MainGameManager>.Instance.OpeneScene(SceneNameConst.SELECT_SONG_SCENE);
     }
 }

@@ -249,8 +249,8 @@ public class SoundPalette : Singleton<SoundPalette>
     {
         // Saved settings are whole numbers, so each volume starts at exactly 0 or 1, defaulting to
         // 1.
-        volumeSoundEffect = PlayerPrefs.GetInt("OPTION_SOUND", 1);
-        volumeMultiplier = PlayerPrefs.GetInt("OPTION_MUSIC", 1);
+        volumeSoundEffect = PlayerPrefs.GetInt(GameConst.OPTION_SOUND, 1);
+        volumeMultiplier = PlayerPrefs.GetInt(GameConst.OPTION_MUSIC, 1);
         GameObject sound = new GameObject("soundSource");
         // HideAndDontSave keeps these runtime sources out of the hierarchy and out of saved
         // scenes.
