@@ -59,7 +59,7 @@ public class ConfigManager : Singleton<ConfigManager>
 	/// </summary>
 	private void LoadDataConfig<TConfigTable>(ref TConfigTable configTable, params string[] dataPaths) where TConfigTable : IConfigDataTable, new()
 	{
-		if ((object) configTable == null)
+		if (configTable == null)
 		{
 			configTable = new TConfigTable();
 			configTable.BeginLoadAppend();

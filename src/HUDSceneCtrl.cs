@@ -72,7 +72,7 @@ public class HUDSceneCtrl : PersistentSingleton<HUDSceneCtrl>
         TimeSpan ts = DateTime.Now - TimeHelper.dt1970;
         // Example: refill 600 s, 1500 s since the last fill gives 2 lives and 300 s already spent
         // on the third.
-        int passedSecond = (int)((double)ts.TotalSeconds - lastTimeStartFillLife);
+        int passedSecond = (int)(ts.TotalSeconds - lastTimeStartFillLife);
         // PLAYER_REFILL_LIFE_SECOND must be non-zero or this division throws.
         int refilLife = passedSecond / SingletonMono<MainGameManager>.instance.mainGameConfigs.PLAYER_REFILL_LIFE_SECOND;
         int coolingSecond = passedSecond - refilLife * SingletonMono<MainGameManager>.instance.mainGameConfigs.PLAYER_REFILL_LIFE_SECOND;
@@ -107,7 +107,7 @@ public class HUDSceneCtrl : PersistentSingleton<HUDSceneCtrl>
         {
             TimeCountDown--;
             // Fill goes from near 0 to 1 as the wait elapses, scaled by the full refill period.
-            lifeCountDownFill.fillAmount = 1 - ((float)TimeCountDown / (float)SingletonMono<MainGameManager>.instance.mainGameConfigs.PLAYER_REFILL_LIFE_SECOND);
+            lifeCountDownFill.fillAmount = 1 - ((float)TimeCountDown / SingletonMono<MainGameManager>.instance.mainGameConfigs.PLAYER_REFILL_LIFE_SECOND);
             yield return new WaitForSeconds(1);
         }
         lifeCountDownObj.SetActive(false);

@@ -109,7 +109,7 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
             {
                 if (i < totalNumberItem)
                 {
-                    obj = Instantiate(prefab) as GameObject;
+                    obj = Instantiate(prefab);
 
                     obj.name = "item_" + i;
                     obj.transform.SetParent(content.transform, false);
@@ -121,7 +121,7 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
                 }
                 else
                 {
-                    obj = Instantiate(prefab) as GameObject;
+                    obj = Instantiate(prefab);
 
                     obj.name = "item_" + i;
                     obj.transform.SetParent(content.transform, false);
@@ -202,7 +202,7 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
     public virtual int GetIndexRejectSkip(int index)
     {
         int count = GetSkipItemCount(index);
-        int total_skip = (int) Mathf.RoundToInt((float) count * skipItemSize / itemSize);
+        int total_skip = Mathf.RoundToInt((float) count * skipItemSize / itemSize);
         index = index - total_skip;
         if (index < 0)
         {
@@ -607,7 +607,7 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
 
         if (LerpH)
         {
-            scroll.horizontalNormalizedPosition = Mathf.Lerp(scroll.horizontalNormalizedPosition, targetH, snapSpeed * Time.deltaTime); ;
+            scroll.horizontalNormalizedPosition = Mathf.Lerp(scroll.horizontalNormalizedPosition, targetH, snapSpeed * Time.deltaTime);
             if (Mathf.Approximately(scroll.horizontalNormalizedPosition, targetH))
             {
                 LerpH = false;
@@ -615,7 +615,7 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         }
         if (LerpV)
         {
-            scroll.verticalNormalizedPosition = Mathf.Lerp(scroll.verticalNormalizedPosition, targetV, snapSpeed * Time.deltaTime); ;
+            scroll.verticalNormalizedPosition = Mathf.Lerp(scroll.verticalNormalizedPosition, targetV, snapSpeed * Time.deltaTime);
             if (Mathf.Approximately(scroll.verticalNormalizedPosition, targetV))
             {
                 LerpV = false;

@@ -61,7 +61,7 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
         list_skip_Object = new List<GameObject>();
         for (int i = 0; i < list_skip_Index.Count; i++)
         {
-            GameObject obj = Instantiate(characterObjectPrefab.gameObject) as GameObject;
+            GameObject obj = Instantiate(characterObjectPrefab.gameObject);
             obj.transform.SetParent(content, false);
             list_skip_Object.Add(obj);
         }
@@ -96,7 +96,7 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
             {
                 if (i < totalNumberItem)
                 {
-                    obj = Instantiate(prefab) as GameObject;
+                    obj = Instantiate(prefab);
                     obj.name = "item_" + i;
                     obj.transform.SetParent(content.transform, false);
                     obj.transform.localScale = Vector3.one;
@@ -107,7 +107,7 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
                 }
                 else
                 {
-                    obj = Instantiate(prefab) as GameObject;
+                    obj = Instantiate(prefab);
                     obj.name = "item_" + i;
                     obj.transform.SetParent(content.transform, false);
                     obj.transform.localScale = Vector3.one;
@@ -197,7 +197,7 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
     public override int GetIndexRejectSkip(int index)
     {
         int count = GetSkipItemCount(index);
-        int total_skip = (int)Mathf.RoundToInt((float)count * characterHeight / itemSize);
+        int total_skip = Mathf.RoundToInt((float)count * characterHeight / itemSize);
         index = index - total_skip;
         return index;
     }
@@ -226,7 +226,7 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
         {
             for (int i = list_skip_Object.Count - 1; i >= 0; i--)
             {
-                Destroy(list_skip_Object[i] as Object);
+                Destroy(list_skip_Object[i]);
             }
         }
 

@@ -594,7 +594,7 @@ public class RoadManager : Singleton<RoadManager> {
     {
         // Progress is the point index over the point count after milestone removal. For example,
         // index 15 of 30 is 0.5, giving a bar of 3 out of 6.
-        currentJourneyPercent = (float) index / (float) RoadPoint.Count;
+        currentJourneyPercent = (float) index / RoadPoint.Count;
         var xSize = currentJourneyPercent * journeyWidth;
         linePercent.size = new Vector2(xSize, linePercent.size.y);
     }
@@ -670,7 +670,7 @@ public class RoadManager : Singleton<RoadManager> {
     {
         for (int i = RoadPoint.mileStones.Count - 2; i >= 0; i--)
         {
-            var percent = (float) (RoadPoint.mileStones[i] - 2 * i - 1) / (float) RoadPoint.Count;
+            var percent = (float) (RoadPoint.mileStones[i] - 2 * i - 1) / RoadPoint.Count;
             milestones[i].transform.localPosition = new Vector2(journeyWidth * percent,
                 milestones[i].transform.localPosition.y);
         }
