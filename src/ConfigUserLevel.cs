@@ -20,8 +20,7 @@ public class ConfigUserLevel : GConfigDataTable<ConfigUserLevelItem>
         }
         else if (level == 1)
         {
-            ConfigUserLevelItem _config = new ConfigUserLevelItem();
-            return _config;
+            return new ConfigUserLevelItem();
         }
         else
         {

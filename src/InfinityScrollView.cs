@@ -157,9 +157,9 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
                 if (i < list_skip_Object.Count && list_skip_Object[i] != null)
                 {
                     int index = list_skip_Index[i];
-                    // The -1 +1 leaves the count as is: a header sits below the gaps of every
-                    // header at or before its index, including its own.
-                    int count = GetSkipItemCount(index) - 1 + 1;
+                    // A header sits below the gaps of every header at or before its index,
+                    // including its own.
+                    int count = GetSkipItemCount(index);
                     // Two headers at the same index would share one gap, so the first is pulled up
                     // by one.
                     if (i + 1 < list_skip_Index.Count && list_skip_Index[i + 1] == index)

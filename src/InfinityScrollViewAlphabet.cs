@@ -69,7 +69,6 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
         if (type == InfinityType.VerticleScroll)
         {
             int contentheight1 = totalNumberItem * itemSize + list_skip_Index.Count * characterHeight;
-            float blankSpace = 0f;
             if (useCustomTopItem)
             {
                 topBlankItem = topItemIndexSize;
@@ -80,7 +79,7 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
                 topBlankItem = 0;
                 botBlankItem = 0;
             }
-            content.SetHeight(contentheight1 + blankSpace);
+            content.SetHeight(contentheight1);
         }
         else
         {

@@ -167,8 +167,7 @@ public class InitializeSceneCtrl : MonoBehaviour
                 if (resultCallback != null && resultCallback.www != null && string.IsNullOrEmpty(resultCallback.www.error))
                 {
                     var downloadedText = resultCallback.www.text;
-                    fsData fsdata;
-                    fsdata = fsJsonParser.Parse(downloadedText);
+                    fsData fsdata = fsJsonParser.Parse(downloadedText);
                     // The local config is discarded here, so a bad download never falls back to
                     // it; the user has to retry.
                     currentConfig = null;

@@ -61,11 +61,11 @@ public class PointObj : MonoBehaviour
             decorationAnim.transform.localPosition -= new Vector3(newPosLenght * 0.7f, 0, 0);
         }
 
-        var id = PlayerDataService.Instance.GetPlayerData().settingPlayerData.song;
-        var songId = ConfigManager.Instance.configSongData.GetSongDataById(id).roadID;
+        var songId = PlayerDataService.Instance.GetPlayerData().settingPlayerData.song;
+        var roadId = ConfigManager.Instance.configSongData.GetSongDataById(songId).roadID;
 
         // Animation names are one-based while roadID is zero-based.
-        StartAnim(songId + 1);
+        StartAnim(roadId + 1);
     }
 
     public void SetupRotation(Quaternion rotation, int dir, bool previousPointIsJump)

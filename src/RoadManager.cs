@@ -525,19 +525,18 @@ public class RoadManager : Singleton<RoadManager> {
     /// For axis-aligned segments within 0.1, this returns the cap rotation. Anything else returns
     /// 0.
     /// </summary>
-    float GetRotationLine(Vector3[] vector3)
+    float GetRotationLine(Vector3[] points)
     {
         float yRotation = 0;
-        var vector31 = vector3;
-        if (IsApproximately(vector31[0].x, vector31[1].x, 0.1f))
+        if (IsApproximately(points[0].x, points[1].x, 0.1f))
         {
-            if (vector31[1].y - vector31[0].y > 0)
+            if (points[1].y - points[0].y > 0)
                 yRotation = 180;
             else yRotation = 0;
                     
-        }else if (IsApproximately(vector31[0].y, vector31[1].y, 0.1f))
+        }else if (IsApproximately(points[0].y, points[1].y, 0.1f))
         {
-            if (vector31[1].x - vector31[0].x > 0)
+            if (points[1].x - points[0].x > 0)
                 yRotation = 90;
             else yRotation = -90;
             
@@ -565,7 +564,6 @@ public class RoadManager : Singleton<RoadManager> {
          //add endline cho ƯƠN THẲNG VÀ XIÊN
     Vector3 GetPositionEndLine(Vector3 position, float yRotation)
     {
-        var finalPosition =new Vector3(0,0,0);
         if (yRotation == 90)
         {
             position.x = position.x - PointEndWidth;
@@ -579,8 +577,7 @@ public class RoadManager : Singleton<RoadManager> {
         {
             position.y = position.y - PointEndWidth;
         }
-        finalPosition = position;
-        return finalPosition;
+        return position;
     }
 
     int RandomSign()
