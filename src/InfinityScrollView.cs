@@ -65,7 +65,7 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
         {
             // Content length is rows times itemSize plus one skipItemSize gap per header; e.g.
             // 1000 rows of 90 with 3 headers of 90 gives 90270.
-            int contentHeight1 = totalNumberItem * itemSize + list_skip_Index.Count * skipItemSize;
+            int listHeight = totalNumberItem * itemSize + list_skip_Index.Count * skipItemSize;
             float blankSpace = 0f;
             if (enableSnap)
             {
@@ -88,7 +88,7 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
                 // Rows are placed below the top blank rows, so the content holds them too.
                 blankSpace = topBlankItem * itemSize;
             }
-            this.contentHeight = contentHeight1 + blankSpace;
+            this.contentHeight = listHeight + blankSpace;
             content.SetHeight(this.contentHeight);
         }
         else
@@ -335,12 +335,12 @@ public class InfinityScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler
                     return;
                 }
 
-                GameObject lastObj2 = arrayCurrent[lastIndex];
+                GameObject bottomObj = arrayCurrent[lastIndex];
 
-                if (lastObj2 == null)
+                if (bottomObj == null)
                 {
                     arrayCurrent[lastIndex] = lastObj;
-                    arrayCurrent[cell - 1] = lastObj2;
+                    arrayCurrent[cell - 1] = bottomObj;
 
                     Reload(arrayCurrent[lastIndex], lastIndex);
                 }

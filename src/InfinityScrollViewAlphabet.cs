@@ -68,7 +68,7 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
         characterObjectPrefab.gameObject.SetActive(false);
         if (type == InfinityType.VerticleScroll)
         {
-            int contentheight1 = totalNumberItem * itemSize + list_skip_Index.Count * characterHeight;
+            int listHeight = totalNumberItem * itemSize + list_skip_Index.Count * characterHeight;
             if (useCustomTopItem)
             {
                 topBlankItem = topItemIndexSize;
@@ -79,7 +79,7 @@ public class InfinityScrollViewAlphabet : InfinityScrollView
                 topBlankItem = 0;
                 botBlankItem = 0;
             }
-            content.SetHeight(contentheight1);
+            content.SetHeight(listHeight);
         }
         else
         {

@@ -32,7 +32,7 @@ public class ResultCtrl : MonoBehaviour
     private bool _isContinuing;
     private long _quantityCurrent;
     private long _quantityRaise;
-    private Tweener _tweenCurrencyRaise;
+    private Tweener _tweenContinueCountDown;
     private Tweener _tweenTapToStart;
 
     void OnEnable()
@@ -70,7 +70,7 @@ public class ResultCtrl : MonoBehaviour
             // Marks the final result as shown so a late countdown or skip does not show it again.
             _isContinuing = true;
             // Stops the continue countdown so its completion cannot call ShowFail a second time.
-            _tweenCurrencyRaise.Kill(false);
+            _tweenContinueCountDown.Kill(false);
             btnContinue.SetActive(false);
             btnRestart.SetActive(true);
             btnEndless.SetActive(false);
@@ -220,13 +220,13 @@ public class ResultCtrl : MonoBehaviour
         continueCountObj.SetActive(true);
         // Tweens from 0 to 0.99 over totalSecond, emptying the fill; completion triggers the
         // timeout path.
-        _tweenCurrencyRaise = DOTween.To(() => { return _quantityCurrent; }, (v) =>
+        _tweenContinueCountDown = DOTween.To(() => { return _quantityCurrent; }, (v) =>
         {
             continueCountDownFill.fillAmount = 1 - v;
 
         }, 1 - 0.01f, totalSecond).OnComplete(() =>
        {
-           _tweenCurrencyRaise.Kill(false);
+           _tweenContinueCountDown.Kill(false);
            continueCountDownFill.fillAmount = 0;
            ContinueTimeoutCallback();
            continueCountObj.SetActive(false);
