@@ -87,11 +87,11 @@ public class PlayerController : MonoBehaviour {
     }
 
     void CalculateRayBounds(CircleCollider2D coll) {
-        var _b = coll.bounds;
-        var c = transform.InverseTransformPoint(_b.center);
+        var bounds = coll.bounds;
+        var center = transform.InverseTransformPoint(bounds.center);
 
-        centerGroundCastOrigin.x = c.x;
-        centerGroundCastOrigin.y = c.y;
+        centerGroundCastOrigin.x = center.x;
+        centerGroundCastOrigin.y = center.y;
     }
 
     bool OnGround {

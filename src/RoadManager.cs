@@ -551,14 +551,14 @@ public class RoadManager : Singleton<RoadManager> {
     }
    
 
-    void EndLine(Transform transform, Vector3 position, float yRotation)
+    void EndLine(Transform endTransform, Vector3 position, float yRotation)
     {
-        transform.gameObject.SetActive(true);
-        transform.transform
-            .Rotate(new Vector3(transform.transform.rotation.x, transform.transform.rotation.y, yRotation));
-        var spriteRenderer = transform.gameObject.AddComponent<SpriteRenderer>();
+        endTransform.gameObject.SetActive(true);
+        endTransform
+            .Rotate(new Vector3(endTransform.rotation.x, endTransform.rotation.y, yRotation));
+        var spriteRenderer = endTransform.gameObject.AddComponent<SpriteRenderer>();
         spriteRenderer.sprite = endPointLine[matIDCurrent];
-        transform.transform.position = GetPositionEndLine(position, yRotation);//add endline cho ƯƠN THẲNG VÀ XIÊN
+        endTransform.position = GetPositionEndLine(position, yRotation);//add endline cho ƯƠN THẲNG VÀ XIÊN
         }
     
          //add endline cho ƯƠN THẲNG VÀ XIÊN
@@ -719,9 +719,9 @@ public class RoadPoints : Object
     public void Add(Vector3 point, GameObject pointPrefab, Transform parent)
     {
         points.Add(point);
-        var c = Instantiate(pointPrefab, point, parent.rotation);
-        c.transform.parent = parent;
-        pointObj.Add(c);
+        var obj = Instantiate(pointPrefab, point, parent.rotation);
+        obj.transform.parent = parent;
+        pointObj.Add(obj);
         pointObj[LastIndex].name = LastIndex.ToString();
     }
 

@@ -100,12 +100,12 @@ public class SoundPalette : Singleton<SoundPalette>
         // to the exact-key lookup below.
         if (str.Contains("/"))
         {
-            string[] d = str.Split('/');
-            if (categoryTable.ContainsKey(d[0]))
+            string[] parts = str.Split('/');
+            if (categoryTable.ContainsKey(parts[0]))
             {
-                if (d[1] == "Random")
+                if (parts[1] == "Random")
                 {
-                    SoundCategory category = (SoundCategory)categoryTable[d[0]];
+                    SoundCategory category = (SoundCategory)categoryTable[parts[0]];
 
                     return PlaySound(category.sounds[Random.Range(0, category.sounds.Count)], volume, pitch, position, minDistance);
                 }
