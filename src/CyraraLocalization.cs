@@ -19,7 +19,7 @@ public class CyraraLocalization : SingletonMono<CyraraLocalization>
         byte[] data = FileUtilities.LoadFile(GameConst.FILE_NAME_LOCAL_CONFIG_LOCALIZATION);
         if (data == null)
         {
-            data = Resources.Load<TextAsset>("LocalConfigFirstTime/configLocalization").bytes;
+            data = Resources.Load<TextAsset>("LocalConfigFirstTime/" + GameConst.FILE_NAME_LOCAL_CONFIG_LOCALIZATION).bytes;
         }
         configString = new ConfigString();
         configString.AppendConfigFromData(FileUtilities.DecodeData(Encoding.UTF8.GetString(data)));
